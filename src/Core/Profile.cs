@@ -387,14 +387,14 @@ namespace Core
 
         public bool isTodayNotVisited()
         {
-            long today = 0;
+            long today = DateTime.Today.Ticks / TimeSpan.TicksPerDay;
 
             return _lastDayVisited >= 0 && _lastDayVisited < today;
         }
         
         public int doVisitToday()
         {
-            long today = 0;
+            long today = DateTime.Today.Ticks / TimeSpan.TicksPerDay;
 			
 			Debug.Log("doVisitToday: today=" + today + " last=" + _lastDayVisited);
 
@@ -405,7 +405,7 @@ namespace Core
 			} 
 			else 
 			{
-                var days = 0;
+                var days = today - _lastDayVisited;
 				Debug.Log("days=" + days);
 				// Returning here leaves _lastDayVisited and the streak untouched and grants
 				// nothing. A return of 0 means no reward.

@@ -264,7 +264,7 @@ namespace Core
 				string profileFileName = Profile.makeFileName(id);
 				Debug.Log("Profile #" + id + ": DELETING");
 
-				FileSystem.deleteFile(profileFileName);
+				FileSystem.deleteFile(profileFileName + "x");
 			}
 		}
 

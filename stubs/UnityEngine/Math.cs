@@ -1,0 +1,473 @@
+// Stand-in for Unity's math types (UnityEngine): Vector2, Vector3, Quaternion, Matrix4x4, Bounds, Ray, Plane, Color, Mathf.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		public float x, y;
+
+		public Vector2(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+		public static Vector2 one { get { return new Vector2(1f, 1f); } }
+		public static Vector2 up { get { return new Vector2(0f, 1f); } }
+		public static Vector2 right { get { return new Vector2(1f, 0f); } }
+
+		public float sqrMagnitude { get { return x * x + y * y; } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+
+		public Vector2 normalized
+		{
+			get
+			{
+				float m = magnitude;
+				return m > 1e-5f ? this / m : zero;
+			}
+		}
+
+		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
+		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
+		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+
+		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+		{
+			Vector2 d = target - current;
+			float m = d.magnitude;
+			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
+		}
+
+		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
+		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
+		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+
+		public override bool Equals(object o) { return o is Vector2 && x == ((Vector2)o).x && y == ((Vector2)o).y; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+		public override string ToString() { return "(" + Mathf._f(x) + ", " + Mathf._f(y) + ")"; }
+	}
+
+	public struct Vector3
+	{
+		public float x, y, z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public Vector3(float x, float y) : this(x, y, 0f)
+		{
+		}
+
+		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
+		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
+		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
+
+		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+
+		public Vector3 normalized
+		{
+			get
+			{
+				float m = magnitude;
+				return m > 1e-5f ? this / m : zero;
+			}
+		}
+
+		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+		{
+			Vector3 d = target - current;
+			float m = d.magnitude;
+			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
+		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+
+		public override bool Equals(object o) { return o is Vector3 && x == ((Vector3)o).x && y == ((Vector3)o).y && z == ((Vector3)o).z; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+		public override string ToString() { return "(" + Mathf._f(x) + ", " + Mathf._f(y) + ", " + Mathf._f(z) + ")"; }
+	}
+
+	public struct Quaternion
+	{
+		public float x, y, z, w;
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 n = axis.normalized;
+			double h = angle * Mathf.Deg2Rad * 0.5;
+			float s = (float)Math.Sin(h);
+			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
+		}
+
+		/// <summary>Unity's order: z about forward, then x about right, then y about up.</summary>
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler)
+		{
+			return Euler(euler.x, euler.y, euler.z);
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+			if (n == 0f)
+			{
+				return identity;
+			}
+			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward)
+		{
+			return LookRotation(forward, Vector3.up);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			Vector3 f = forward.normalized;
+			if (f == Vector3.zero)
+			{
+				return identity;
+			}
+			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if (r == Vector3.zero)
+			{
+				r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? Vector3.right : Vector3.forward, f).normalized;
+			}
+			Vector3 u = Vector3.Cross(f, r);
+			// rotation matrix with columns r, u, f
+			float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
+			float tr = m00 + m11 + m22;
+			Quaternion q;
+			if (tr > 0f)
+			{
+				float s = (float)Math.Sqrt(tr + 1.0) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = (float)Math.Sqrt(1.0 + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = (float)Math.Sqrt(1.0 + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = (float)Math.Sqrt(1.0 + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return q;
+		}
+
+		/// <summary>Degrees in [0, 360), Unity's z-x-y decomposition.</summary>
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				float m02 = 2f * (x * z + w * y), m12 = 2f * (y * z - w * x), m22 = 1f - 2f * (x * x + y * y);
+				float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
+				float m00 = 1f - 2f * (y * y + z * z), m20 = 2f * (x * z - w * y);
+				float sx = Mathf.Clamp(-m12, -1f, 1f);
+				float ex = (float)Math.Asin(sx), ey, ez;
+				if (Math.Abs(sx) < 0.99999f)
+				{
+					ey = (float)Math.Atan2(m02, m22);
+					ez = (float)Math.Atan2(m10, m11);
+				}
+				else
+				{
+					ey = (float)Math.Atan2(-m20, m00);
+					ez = 0f;
+				}
+				return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
+			}
+			set { this = Euler(value); }
+		}
+
+		public static Quaternion operator *(Quaternion a, Quaternion b)
+		{
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			// v + 2w(u x v) + 2u x (u x v), u = (x, y, z)
+			Vector3 u = new Vector3(q.x, q.y, q.z);
+			Vector3 t = Vector3.Cross(u, v) * 2f;
+			return v + t * q.w + Vector3.Cross(u, t);
+		}
+
+		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return "(" + Mathf._f(x) + ", " + Mathf._f(y) + ", " + Mathf._f(z) + ", " + Mathf._f(w) + ")"; }
+	}
+
+	public struct Matrix4x4
+	{
+		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+
+		public static Matrix4x4 identity { get { return Scale(Vector3.one); } }
+
+		public static Matrix4x4 Scale(Vector3 vector)
+		{
+			var m = new Matrix4x4();
+			m.m00 = vector.x;
+			m.m11 = vector.y;
+			m.m22 = vector.z;
+			m.m33 = 1f;
+			return m;
+		}
+	}
+
+	public struct Bounds
+	{
+		Vector3 _center, _extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			_center = center;
+			_extents = size * 0.5f;
+		}
+
+		public Vector3 center { get { return _center; } set { _center = value; } }
+		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
+		public Vector3 min { get { return _center - _extents; } }
+		public Vector3 max { get { return _center + _extents; } }
+
+		public bool Contains(Vector3 point)
+		{
+			Vector3 a = min, b = max;
+			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
+		}
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			_extents = (max - min) * 0.5f;
+			_center = min + _extents;
+		}
+
+		public void Encapsulate(Vector3 point)
+		{
+			Vector3 a = min, b = max;
+			SetMinMax(new Vector3(Math.Min(a.x, point.x), Math.Min(a.y, point.y), Math.Min(a.z, point.z)),
+				new Vector3(Math.Max(b.x, point.x), Math.Max(b.y, point.y), Math.Max(b.z, point.z)));
+		}
+
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.min);
+			Encapsulate(bounds.max);
+		}
+
+		public override string ToString() { return "Center: " + _center + ", Extents: " + _extents; }
+	}
+
+	public struct Ray
+	{
+		Vector3 _origin, _direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			_origin = origin;
+			_direction = direction.normalized;
+		}
+
+		public Vector3 origin { get { return _origin; } set { _origin = value; } }
+		public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
+
+		public Vector3 GetPoint(float distance)
+		{
+			return _origin + _direction * distance;
+		}
+	}
+
+	/// <summary>Points p with Dot(normal, p) + distance == 0.</summary>
+	public struct Plane
+	{
+		Vector3 _normal;
+		float _distance;
+
+		public Plane(Vector3 inNormal, float d)
+		{
+			_normal = inNormal.normalized;
+			_distance = d;
+		}
+
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			_normal = inNormal.normalized;
+			_distance = -Vector3.Dot(_normal, inPoint);
+		}
+
+		public Vector3 normal { get { return _normal; } }
+		public float distance { get { return _distance; } }
+
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float vdot = Vector3.Dot(ray.direction, _normal);
+			float ndot = -Vector3.Dot(ray.origin, _normal) - _distance;
+			if (Mathf.Approximately(vdot, 0f))
+			{
+				enter = 0f;
+				return false;
+			}
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+	}
+
+	public struct Color
+	{
+		public float r, g, b, a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public Color(float r, float g, float b) : this(r, g, b, 1f)
+		{
+		}
+
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+
+		public static Color Lerp(Color a, Color b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+		public override bool Equals(object o) { return o is Color && this == (Color)o; }
+		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+		public override string ToString() { return "RGBA(" + Mathf._f(r) + ", " + Mathf._f(g) + ", " + Mathf._f(b) + ", " + Mathf._f(a) + ")"; }
+	}
+
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+		public const float Epsilon = float.Epsilon;
+
+		internal static string _f(float v) { return v.ToString("F2", CultureInfo.InvariantCulture); }
+
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int f) { return Math.Abs(f); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			t = -2f * t * t * t + 3f * t * t;
+			return to * t + from * (1f - t);
+		}
+
+		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
+
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = Repeat(target - current, 360f);
+			return d > 180f ? d - 360f : d;
+		}
+
+		public static float MoveTowards(float current, float target, float maxDelta)
+		{
+			return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+		}
+
+		public static float MoveTowardsAngle(float current, float target, float maxDelta)
+		{
+			float d = DeltaAngle(current, target);
+			if (-maxDelta < d && d < maxDelta)
+			{
+				return target;
+			}
+			return MoveTowards(current, current + d, maxDelta);
+		}
+
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1754944E-38f * 8f);
+		}
+	}
+}

@@ -1,0 +1,113 @@
+// Stand-in for Unity's scene management (UnityEngine.SceneManagement): scenes built by registered builders, loaded and unloaded by name.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>Scene work here finishes at once.</summary>
+	public class AsyncOperation
+	{
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode
+	{
+		Single = 0,
+		Additive = 1
+	}
+
+	public struct Scene
+	{
+		readonly string _name;
+
+		internal Scene(string name)
+		{
+			_name = name;
+		}
+
+		public string name { get { return _name; } }
+		public bool isLoaded { get { return _name != null && SceneManager._loaded.Contains(_name); } }
+	}
+
+	public static class SceneManager
+	{
+		static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
+		internal static readonly List<string> _loaded = new List<string>();
+
+		/// <summary>Stand-in: build() creates the scene's objects when it is loaded.</summary>
+		public static void registerScene(string name, Action build)
+		{
+			_builders[name] = build;
+		}
+
+		public static void LoadScene(string sceneName)
+		{
+			LoadScene(sceneName, LoadSceneMode.Single);
+		}
+
+		/// <summary>Runs the builder now; what it creates belongs to the scene. Single first destroys every other scene's objects.</summary>
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			Action build;
+			if (!_builders.TryGetValue(sceneName, out build))
+			{
+				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: not registered");
+				return;
+			}
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (GameObject go in Engine._objects.ToArray())
+				{
+					if (go && !go._asset && go.transform._parent == null)
+					{
+						Engine._destroyNow(go);
+					}
+				}
+				_loaded.Clear();
+			}
+			string before = Engine._loadingScene;
+			Engine._loadingScene = sceneName;
+			if (!_loaded.Contains(sceneName))
+			{
+				_loaded.Add(sceneName);
+			}
+			try
+			{
+				build();
+			}
+			finally
+			{
+				Engine._loadingScene = before;
+			}
+		}
+
+		/// <summary>Destroys the scene's objects now (OnDestroy).</summary>
+		public static AsyncOperation UnloadSceneAsync(string sceneName)
+		{
+			foreach (GameObject go in Engine._objects.ToArray())
+			{
+				if (go && !go._asset && go._scene == sceneName && go.transform._parent == null)
+				{
+					Engine._destroyNow(go);
+				}
+			}
+			_loaded.Remove(sceneName);
+			return new AsyncOperation();
+		}
+
+		public static Scene GetSceneByName(string name)
+		{
+			return new Scene(name);
+		}
+
+		internal static void _clear()
+		{
+			_builders.Clear();
+			_loaded.Clear();
+		}
+	}
+}
