@@ -114,6 +114,9 @@ namespace Host
 				case "resume":
 					Engine.setPause(false);
 					break;
+				case "seed":
+					UnityEngine.Random.InitState(int.Parse(w[1]));
+					break;
 				case "quit":
 					return false;
 				default:

@@ -13,11 +13,10 @@ namespace Host
 	public static class Scenes
 	{
 		/// <summary>
-		/// The scenes the host can start. The game scene ("game": GameWorld with WorldParams,
-		/// PlayerBase, the camera and the HUD) comes with issue #4: add its name here and its
-		/// builder in register.
+		/// The scenes the host can start: boot, and the game scene ("game": GameWorld with
+		/// WorldParams, PlayerBase, the camera and the HUD; see GameScene).
 		/// </summary>
-		public static readonly string[] names = { "boot" };
+		public static readonly string[] names = { "boot", "game" };
 
 		/// <summary>
 		/// The top-level objects the scene builders made; the script's "tap NAME" searches their
@@ -28,7 +27,9 @@ namespace Host
 		public static void register()
 		{
 			prefab<GlobalCtx>("core/GlobalCtx");
-			prefab<GlobalPrefabs>("core/GlobalPrefabs");
+			Effects.register();
+			Windows.register();
+			GameScene.register();
 
 			SceneManager.registerScene("boot", buildBoot);
 		}
@@ -73,7 +74,7 @@ namespace Host
 
 		/// <summary>
 		/// The boot scene: EntryPoint (marks the game as started from boot), GameManager, and the
-		/// services GameManager reads in Start.
+		/// services GameManager reads in Start, and the UI root the windows open under.
 		/// </summary>
 		static void buildBoot()
 		{
@@ -81,6 +82,7 @@ namespace Host
 			root("GameManager").AddComponent<GameManager>();
 			root("AdManager").AddComponent<AdManager>();
 			root("SoundManager").AddComponent<SoundManager>();
+			root("UI Root").AddComponent<UICamera>();
 		}
 	}
 }

@@ -226,6 +226,8 @@ namespace Core
         public void save()
         {
             saveToXFile();
+            if (GameManager.S != null)
+                GameManager.S.gpgsManager.saveProfile(_id);
         }
 
         public static Stream OpenReadStream(int index)

@@ -1,27 +1,70 @@
 using System;
+using Core;
+using UnityEngine;
+using UI;
 
 namespace GameStates
 {
+	/// <summary>
+	/// The level being played: starts it with the scene's HUD; GameWorld then runs it in its own
+	/// Update. When it ends the profile gets the level's rewards (once), and the next update goes
+	/// to Intermission. Back closes a window over the game, else abandons the level as a loss.
+	/// </summary>
 	class State_Game : GameState
 	{
+		GameHUD _hud;
+		bool _ended;
+
 		public override void activate(object[] args)
 		{
-			throw new NotImplementedException("issue #4");
+			_hud = UnityEngine.Object.FindObjectOfType<GameHUD>();
+			GameWorld.S.play(_hud);
+			_ended = false;
+			GameWorld.S.onLevelEnded += onLevelEnded;
 		}
 
 		public override void deactivate()
 		{
-			throw new NotImplementedException("issue #4");
+			_hud = null;
+			if (GameWorld.S != null)
+			{
+				GameWorld.S.onLevelEnded -= onLevelEnded;
+			}
+			GameManager.S.windowManager.closeAll();
 		}
 
 		public override void update(float dt)
 		{
-			throw new NotImplementedException("issue #4");
+			if (_ended)
+			{
+				GameManager.S.switchState(GameManager.State.Intermission);
+			}
 		}
 
 		public override bool processBack()
 		{
-			throw new NotImplementedException("issue #4");
+			if (!GameManager.S.windowManager.back(false) && !_ended)
+			{
+				Debug.Log("Game: level abandoned");
+				GameWorld.S.instantLose();
+			}
+			return true;
+		}
+
+		void onLevelEnded(bool isWin)
+		{
+			GameWorld.S.onLevelEnded -= onLevelEnded;
+			_ended = true;
+			Profile p = GameManager.currentProfile;
+			p.changeGold(GlobalCtx.S.g_goldBonus);
+			p.changeSilver(GlobalCtx.S.g_silverBonus);
+			if (isWin)
+			{
+				p.setCurrentLevel(p.getCurrentLevel() + 1);
+				p._winCounter++;
+			}
+			p.save();
+			Debug.Log("Level ended: " + (isWin ? "win" : "loss") + ", gold " + p.getGold() + ", silver " + p.getSilver() + ", next level " + p.getCurrentLevel() + ", wins " + p._winCounter);
 		}
 	}
 }

@@ -1,27 +1,26 @@
-using System;
-
 namespace GameStates
 {
+	/// <summary>
+	/// The first state after boot: goes on to the main menu on its first update.
+	/// </summary>
 	class State_Init : GameState
 	{
 		public override void activate(object[] args)
 		{
-			throw new NotImplementedException("issue #6");
 		}
 
 		public override void deactivate()
 		{
-			throw new NotImplementedException("issue #6");
 		}
 
 		public override void update(float dt)
 		{
-			throw new NotImplementedException("issue #6");
+			GameManager.S.switchState(GameManager.State.MainMenu);
 		}
 
 		public override bool processBack()
 		{
-			throw new NotImplementedException("issue #6");
+			return true;
 		}
 	}
 }

@@ -1,27 +1,40 @@
-using System;
+using UI;
+using UnityEngine.SceneManagement;
 
 namespace GameStates
 {
+	/// <summary>
+	/// After a level: the game scene is unloaded and the intermission window shows the result; back
+	/// closes a window over it, else returns to the main menu.
+	/// </summary>
 	class State_Intermission : GameState
 	{
 		public override void activate(object[] args)
 		{
-			throw new NotImplementedException("issue #6");
+			// A test run (the game scene started directly) holds the GameManager itself, so it stays.
+			if (!GameWorld.S.testRun)
+			{
+				SceneManager.UnloadSceneAsync("game");
+			}
+			GameManager.S.windowManager.pushWindow(WindowManager.Window.Intermission);
 		}
 
 		public override void deactivate()
 		{
-			throw new NotImplementedException("issue #6");
+			GameManager.S.windowManager.closeAll();
 		}
 
 		public override void update(float dt)
 		{
-			throw new NotImplementedException("issue #6");
 		}
 
 		public override bool processBack()
 		{
-			throw new NotImplementedException("issue #6");
+			if (!GameManager.S.windowManager.back(true))
+			{
+				GameManager.S.switchState(GameManager.State.MainMenu);
+			}
+			return true;
 		}
 	}
 }

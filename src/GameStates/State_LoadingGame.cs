@@ -1,27 +1,35 @@
-using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace GameStates
 {
+	/// <summary>
+	/// Loads the game scene at the profile's current level and goes to Game once GameWorld has started.
+	/// </summary>
 	class State_LoadingGame : GameState
 	{
 		public override void activate(object[] args)
 		{
-			throw new NotImplementedException("issue #6");
+			GlobalCtx.S.nextLevel = GameManager.currentProfile.getCurrentLevel();
+			Debug.Log("Loading game: level " + GlobalCtx.S.nextLevel);
+			SceneManager.LoadScene("game", LoadSceneMode.Additive);
 		}
 
 		public override void deactivate()
 		{
-			throw new NotImplementedException("issue #6");
 		}
 
 		public override void update(float dt)
 		{
-			throw new NotImplementedException("issue #6");
+			if (GameWorld.S != null && GameWorld.S.levelPlayer != null)
+			{
+				GameManager.S.switchState(GameManager.State.Game);
+			}
 		}
 
 		public override bool processBack()
 		{
-			throw new NotImplementedException("issue #6");
+			return true;
 		}
 	}
 }

@@ -1,27 +1,35 @@
-using System;
+using UI;
+using UnityEngine;
 
 namespace GameStates
 {
+	/// <summary>
+	/// The main menu window with the profile slots; back closes a window over it, else lets the app quit.
+	/// </summary>
 	class State_MainMenu : GameState
 	{
 		public override void activate(object[] args)
 		{
-			throw new NotImplementedException("issue #6");
+			GameManager.S.windowManager.pushWindow(WindowManager.Window.MainMenu);
 		}
 
 		public override void deactivate()
 		{
-			throw new NotImplementedException("issue #6");
+			GameManager.S.windowManager.closeAll();
 		}
 
 		public override void update(float dt)
 		{
-			throw new NotImplementedException("issue #6");
 		}
 
 		public override bool processBack()
 		{
-			throw new NotImplementedException("issue #6");
+			if (GameManager.S.windowManager.back(true))
+			{
+				return true;
+			}
+			Debug.Log("MainMenu: back quits the app");
+			return false;
 		}
 	}
 }

@@ -14,6 +14,20 @@ class GlobalPrefabs : MonoBehaviour
 	public Ability_Mines_FX mineFX;
 	public EndGame_FX endGameExplosionFX;
 
+	/// <summary>
+	/// Enemy colours by name (EnemyData.color): colorNames[i] is colors[i].
+	/// </summary>
+	public string[] colorNames = new string[0];
+	public Color[] colors = new Color[0];
+
+	/// <summary>
+	/// Resources paths of the prefabs each pool gets cacheCount instances of when a level starts.
+	/// </summary>
+	public string[] cachedObjects = new string[0];
+	public string[] cachedSfx = new string[0];
+	public string[] cachedSuriken = new string[0];
+	public int cacheCount = 2;
+
 	void Awake()
 	{
 		S = this;
@@ -24,23 +38,40 @@ class GlobalPrefabs : MonoBehaviour
 		S = null;
 	}
 
+	/// <summary>
+	/// The colour of that name; white (with a warning) for a name not in the table.
+	/// </summary>
 	public Color getEnemyColor(string color)
 	{
-		throw new NotImplementedException("issue #4");
+		int i = Array.IndexOf(colorNames, color);
+		if (i < 0)
+		{
+			Debug.LogWarning("GlobalPrefabs: no enemy color '" + color + "'");
+			return Color.white;
+		}
+		return colors[i];
 	}
 
 	public void cacheObjects(MultiObjectPool pool)
 	{
-		throw new NotImplementedException("issue #4");
+		_reserve(pool, cachedObjects);
 	}
 
 	public void cacheSfx(MultiObjectPool pool)
 	{
-		throw new NotImplementedException("issue #4");
+		_reserve(pool, cachedSfx);
 	}
 
 	public void cacheSuriken(MultiObjectPool pool)
 	{
-		throw new NotImplementedException("issue #4");
+		_reserve(pool, cachedSuriken);
+	}
+
+	void _reserve(MultiObjectPool pool, string[] paths)
+	{
+		for (int i = 0; i < paths.Length; i++)
+		{
+			pool.reserve(paths[i], cacheCount);
+		}
 	}
 }

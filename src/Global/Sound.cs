@@ -1,29 +1,50 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's sound clips, by field and by name.
+/// The game's sound clips, by field and by name. There are no sound files here: each name gets a
+/// blank placeholder clip, made once.
 /// </summary>
 class SoundDB
 {
-	public static SoundDB sound;
+	public static SoundDB sound = new SoundDB();
 
 	public AudioClip mines_field_01;
 	public AudioClip overpower_on_01;
 	public AudioClip finalExplosion;
 
+	Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
+
+	public SoundDB()
+	{
+		mines_field_01 = getSound("mines_field_01");
+		overpower_on_01 = getSound("overpower_on_01");
+		finalExplosion = getSound("finalExplosion");
+	}
+
 	public AudioClip getSound(string name)
 	{
-		throw new NotImplementedException("issue #4");
+		AudioClip clip;
+		if (!_clips.TryGetValue(name, out clip))
+		{
+			clip = new AudioClip(name, 1f);
+			_clips[name] = clip;
+		}
+		return clip;
 	}
 }
 
 /// <summary>
-/// Plays sounds; looped ones run until stopped.
+/// Plays sounds; looped ones run until stopped. Nothing is heard here: what plays is logged, and
+/// the looped clips playing are kept.
 /// </summary>
 class SoundManager : MonoBehaviour
 {
 	public static SoundManager instance = null;
+
+	public readonly List<AudioClip> looped = new List<AudioClip>();
+	public bool audioPaused { get; private set; }
 
 	void Awake()
 	{
@@ -37,16 +58,29 @@ class SoundManager : MonoBehaviour
 
 	public void SetAudioPause(bool pause)
 	{
-		throw new NotImplementedException("issue #4");
+		audioPaused = pause;
+		Debug.Log("sound: " + (pause ? "paused" : "resumed"));
+	}
+
+	public void PlaySound(AudioClip clip)
+	{
+		if (!audioPaused)
+		{
+			Debug.Log("sound: play " + clip.name);
+		}
 	}
 
 	public void PlaySoundLooped(AudioClip clip)
 	{
-		throw new NotImplementedException("issue #4");
+		looped.Add(clip);
+		Debug.Log("sound: loop " + clip.name);
 	}
 
 	public void stopPlayingSound(AudioClip clip)
 	{
-		throw new NotImplementedException("issue #4");
+		if (looped.Remove(clip))
+		{
+			Debug.Log("sound: stop " + clip.name);
+		}
 	}
 }

@@ -60,14 +60,23 @@ static class ttExtensions
 		return c.gameObject.GetExistingComponent<T>();
 	}
 
+	/// <summary>
+	/// Puts a pooled object back into its pool; false for an object from no pool.
+	/// </summary>
 	public static bool freePoolObject(this GameObject go)
 	{
-		throw new NotImplementedException("issue #4");
+		var tag = go.GetComponent<ttCore.PoolTag>();
+		if (tag == null || tag.pool == null)
+		{
+			return false;
+		}
+		tag.pool.unlock(go, tag);
+		return true;
 	}
 
 	public static bool freePoolObject(this Component c)
 	{
-		throw new NotImplementedException("issue #4");
+		return c.gameObject.freePoolObject();
 	}
 
 	/// <summary>

@@ -1,4 +1,6 @@
 using System;
+using Services;
+using UnityEngine;
 
 namespace Stores
 {
@@ -8,6 +10,11 @@ namespace Stores
 	class PurchaseManager
 	{
 		float _connectionTimeout;
+		float _waited;
+		bool _isInit;
+		bool _waiting;
+		Action _onSuccess;
+		Action<string> _onError;
 
 		public PurchaseManager(float connectionTimeout)
 		{
@@ -16,17 +23,50 @@ namespace Stores
 
 		public bool isInit
 		{
-			get { throw new NotImplementedException("issue #7"); }
+			get { return _isInit; }
 		}
 
 		public void init(Action onSuccess, Action<string> onError)
 		{
-			throw new NotImplementedException("issue #7");
+			_onSuccess = onSuccess;
+			_onError = onError;
+			_waited = 0;
+			_waiting = true;
+			Debug.Log("Store: connecting");
+			BillingStandIn.initialize(new string[0], onInitialized, onFailed);
 		}
 
+		void onInitialized()
+		{
+			if (!_waiting)
+				return;
+			_waiting = false;
+			_isInit = true;
+			Debug.Log("Store: ready, " + BillingStandIn.getPurchases().Length + " purchases");
+			if (_onSuccess != null)
+				_onSuccess();
+		}
+
+		void onFailed(string error)
+		{
+			if (!_waiting)
+				return;
+			_waiting = false;
+			Debug.Log("Store: " + error);
+			if (_onError != null)
+				_onError(error);
+		}
+
+		/// <summary>
+		/// Counts the time the store has not answered; past the timeout the init fails.
+		/// </summary>
 		public void Update(float dt)
 		{
-			throw new NotImplementedException("issue #7");
+			if (!_waiting)
+				return;
+			_waited += dt;
+			if (_waited >= _connectionTimeout)
+				onFailed("no answer within " + _connectionTimeout + " s");
 		}
 	}
 }

@@ -5,9 +5,15 @@ namespace ttCore
 {
 	static class AudioClipExtension
 	{
+		/// <summary>
+		/// Plays the clip once through the SoundManager, when there is one.
+		/// </summary>
 		public static void Play(this AudioClip clip)
 		{
-			throw new NotImplementedException("issue #4");
+			if (SoundManager.instance != null)
+			{
+				SoundManager.instance.PlaySound(clip);
+			}
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the store's billing SDK (in-app purchases): initialises when asked with the caller's product list and
 // answers that nothing was bought; a purchase fails as the store cannot be reached. Stand-in-only: recordPurchaseForTest,
-// which only tests call, records a purchase on the account.
+// which only tests call, records a purchase on the account; reachable = false makes the store keep silent, as with no network.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +14,8 @@ namespace Services
 
 		public static bool isInitialized { get; private set; }
 
+		public static bool reachable = true;
+
 		public static List<string> products
 		{
 			get { return _products; }
@@ -21,6 +23,11 @@ namespace Services
 
 		public static void initialize(string[] productIds, Action onInitialized, Action<string> onFailed)
 		{
+			if (!reachable)
+			{
+				Debug.Log("Billing: no answer");
+				return;
+			}
 			_products.Clear();
 			_products.AddRange(productIds);
 			isInitialized = true;
