@@ -6,8 +6,9 @@ namespace Host
 {
 	/// <summary>
 	/// The effect prefabs and the managers GameWorld loads: GlobalPrefabs with its effect groups,
-	/// enemy colours and cache lists, TrailsManager2, BarManager. There is no art here: each
-	/// effect is a blank object with the components its code reads.
+	/// enemy colours and cache lists, the mines and the area abilities' pointers, TrailsManager2,
+	/// BarManager. There is no art here: each effect is a blank object with the components its
+	/// code reads.
 	/// </summary>
 	public static class Effects
 	{
@@ -33,8 +34,8 @@ namespace Host
 			g.stunFX.stunExplosionFX = stun;
 			g.stunFX.enemyStunFX = enemyStun;
 			g.mineFX = new Ability_Mines_FX();
-			g.mineFX.mineExplosive = make("mine/explosive", typeof(MineExplosive), null);
-			g.mineFX.mineFreezing = make("mine/freezing", typeof(MineFreezing), null);
+			g.mineFX.mineExplosive = mine("mine/explosive", typeof(MineExplosive));
+			g.mineFX.mineFreezing = mine("mine/freezing", typeof(MineFreezing));
 			g.mineFX.mineExplosionFX = mineExpl;
 			g.mineFX.mineExplosionStunFX = mineStun;
 			g.endGameExplosionFX = new EndGame_FX();
@@ -44,11 +45,30 @@ namespace Host
 			g.endGameExplosionFX.craterPrefab = crater;
 			g.endGameExplosionFX.craterScale = 2f;
 
+			// The area abilities' TargetPointers, "pointer/" + AreaAbilityData.view.
+			make("pointer/aoe_pointer", typeof(TargetPointer), typeof(MeshRenderer));
+			make("pointer/stun_pointer", typeof(TargetPointer), typeof(MeshRenderer));
+
 			g.colorNames = new string[] { "green", "red", "blue", "black" };
 			g.colors = new Color[] { new Color(0.3f, 0.9f, 0.3f, 1f), new Color(0.9f, 0.25f, 0.2f, 1f), new Color(0.3f, 0.5f, 1f, 1f), new Color(0.2f, 0.2f, 0.2f, 1f) };
 			g.cachedObjects = new string[] { "fx/crater", "mine/explosive", "mine/freezing" };
 			g.cachedSfx = new string[] { "fx/aoe_explosion", "fx/mine_explosion", "fx/final_explosion" };
 			g.cachedSuriken = new string[] { "fx/stun_explosion", "fx/enemy_stun", "fx/mine_explosion_stun", "fx/small_explosion" };
+		}
+
+		/// <summary>
+		/// A mine: set off by what touches its trigger (radius 1.5).
+		/// </summary>
+		static GameObject mine(string path, Type type)
+		{
+			GameObject go = new GameObject(path.Substring(5));
+			go.SetActive(false);
+			go.AddComponent(type);
+			SphereCollider c = go.AddComponent<SphereCollider>();
+			c.radius = 1.5f;
+			c.isTrigger = true;
+			Resources.registerPrefab(path, go);
+			return go;
 		}
 
 		/// <summary>

@@ -116,7 +116,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The camera, the world (GameWorld and its WorldParams), the base and the HUD's field.
+		/// The camera, the world (GameWorld and its WorldParams), the base and the HUD (its field and
+		/// buttons).
 		/// </summary>
 		static void build()
 		{
@@ -157,6 +158,25 @@ namespace Host
 			GameObject hud = Scenes.root("HUD");
 			hud.AddComponent<UICamera>();
 			UICamera.fallThrough = make("field", hud, typeof(GameHUD));
+			button(UICamera.fallThrough, "WeaponSwitch", 380f).AddComponent<WindowButton>();
+			button(UICamera.fallThrough, "EnergyRestore", 500f).AddComponent<WindowButton>();
+			GameObject ab = button(UICamera.fallThrough, "Ability", 640f);
+			ab.SetActive(false);
+			UICamera.fallThrough.GetComponent<GameHUD>().abilityButton = ab.AddComponent<AbilityButton>();
+		}
+
+		/// <summary>
+		/// A HUD button along the bottom edge, below the enemies' lanes; depth 0 keeps it under
+		/// any window opened over the game.
+		/// </summary>
+		static GameObject button(GameObject hud, string name, float x)
+		{
+			GameObject go = make(name, hud);
+			go.transform.localPosition = new Vector3(x, 45f, 0f);
+			UISprite s = go.AddComponent<UISprite>();
+			s.width = 100;
+			s.height = 80;
+			return go;
 		}
 	}
 }

@@ -123,6 +123,8 @@ public class FlowTests
 		play(0);
 		int level = GameManager.currentProfile.getCurrentLevel();
 		back();
+		Assert.Equal(S.Game, gm.currentStateId); // that closed the HUD's tutorial
+		back();
 		frames(1);
 		Assert.Equal(S.Intermission, gm.currentStateId);
 		Assert.Equal("Defeat", text("Result"));

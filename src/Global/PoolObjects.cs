@@ -166,25 +166,94 @@ class SurikenPoolObject : MonoBehaviour
 }
 
 /// <summary>
-/// A mine laid by Ability_Mines; onKill runs when it is gone.
+/// A mine laid by Ability_Mines (pooled, under GameWorld.mines): the first enemy touching its
+/// trigger sets it off on every enemy within its radius; then onKill runs and it goes back to
+/// its pool.
 /// </summary>
 class MineBase : MonoBehaviour
 {
 	public Action onKill;
+
+	float _radius;
+
+	protected void lay(float radius)
+	{
+		_radius = radius;
+		gameObject.SetActive(true);
+	}
+
+	protected virtual void hit(Enemy e)
+	{
+	}
+
+	protected virtual GameObject fx
+	{
+		get { return null; }
+	}
+
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.GetComponentInParent<Enemy>() == null)
+		{
+			return;
+		}
+		Debug.Log("Mine " + name + " goes off at " + transform.position);
+		var cols = Physics.OverlapSphere(transform.position, _radius);
+		for (int i = 0; i < cols.Length; i++)
+		{
+			var e = cols[i].GetComponent<Enemy>();
+			if (e != null)
+			{
+				hit(e);
+			}
+		}
+		GameWorld.S.spawnExplosion(fx, transform.position, _radius);
+		if (onKill != null)
+		{
+			onKill();
+		}
+		this.freePoolObject();
+	}
 }
 
 class MineExplosive : MineBase
 {
+	int _damage;
+
 	public void setExplosiveMine(float radius, int damage)
 	{
-		throw new NotImplementedException("issue #5");
+		_damage = damage;
+		lay(radius);
+	}
+
+	protected override void hit(Enemy e)
+	{
+		e.damageable.onDamage(_damage);
+	}
+
+	protected override GameObject fx
+	{
+		get { return GlobalPrefabs.S.mineFX.mineExplosionFX; }
 	}
 }
 
 class MineFreezing : MineBase
 {
+	float _duration;
+
 	public void setFreezingMine(float radius, float duration)
 	{
-		throw new NotImplementedException("issue #5");
+		_duration = duration;
+		lay(radius);
+	}
+
+	protected override void hit(Enemy e)
+	{
+		e.applyStun(_duration);
+	}
+
+	protected override GameObject fx
+	{
+		get { return GlobalPrefabs.S.mineFX.mineExplosionStunFX; }
 	}
 }
