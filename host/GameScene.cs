@@ -9,9 +9,9 @@ namespace Host
 {
 	/// <summary>
 	/// The game scene ("game") and the prefabs a level loads. The field seen from above: the base's
-	/// buildings at x -50 (slots at z 20, 0, -20), the player's turret at x -40, enemies coming in
-	/// from x 55 and stopping in the moving area x 0..40. No art: each object is blank but for the
-	/// components the code reads (colliders are spheres).
+	/// buildings at x -50 (slots at z 20, 0, -20; its core behind at x -56), the player's turret at
+	/// x -40, enemies coming in from x 55 and stopping in the moving area x 0..40. No art: each
+	/// object is blank but for the components the code reads (colliders are spheres).
 	/// </summary>
 	public static class GameScene
 	{
@@ -140,6 +140,11 @@ namespace Host
 				p.slots[i].localPosition = new Vector3(0f, 0f, 20f - 20f * i);
 			}
 			p.baseShield = make("baseShield", pb, typeof(Shield), typeof(MeshRenderer));
+			// The base's own building, behind the slots: it has no logic, so when destroyed it is
+			// only put away, and the base's HP regeneration revives it.
+			GameObject core = make("core", pb, typeof(DamageableObject), typeof(BaseBuilding), typeof(MeshRenderer));
+			core.transform.localPosition = new Vector3(-6f, 0f, 0f);
+			collider(core, 4f, true);
 
 			GameObject w = Scenes.root("GameWorld");
 			w.SetActive(false);

@@ -46,7 +46,7 @@ namespace Host
 			Scenes.register();
 			if (Array.IndexOf(Scenes.names, scene) < 0)
 			{
-				Console.WriteLine("host: scene '" + scene + "' is not there yet (scenes: " + String.Join(", ", Scenes.names) + ")");
+				Console.WriteLine("host: scene '" + scene + "' is not known (scenes: " + String.Join(", ", Scenes.names) + ")");
 				return 2;
 			}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using com.obletix;
 using UnityEngine;
@@ -22,7 +21,7 @@ namespace Host
 		/// The top-level objects the scene builders made; the script's "tap NAME" searches their
 		/// hierarchies.
 		/// </summary>
-		public static readonly List<GameObject> roots = new List<GameObject>();
+		static readonly List<GameObject> roots = new List<GameObject>();
 
 		public static void register()
 		{
@@ -73,7 +72,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The boot scene: EntryPoint (marks the game as started from boot), GameManager, and the
+		/// The boot scene: EntryPoint (marks the game as started from boot), GameManager, the
 		/// services GameManager reads in Start, and the UI root the windows open under.
 		/// </summary>
 		static void buildBoot()

@@ -11,7 +11,7 @@ using Xunit;
 
 /// <summary>
 /// Issue 5: the HUD's buttons in the host's game scene, tapped and dragged through UICamera, on a
-/// profile with all five abilities unlocked (and, if asked, the speed-up building in slot 3).
+/// profile with all five abilities unlocked (and, if asked, another building in slot 3).
 /// </summary>
 [Collection("engine")]
 public class HudTests
@@ -19,7 +19,7 @@ public class HudTests
 	static GameWorld W { get { return GameWorld.S; } }
 	static PlayerBase B { get { return PlayerBase.S; } }
 
-	static void start(bool speedup)
+	static void start(string building)
 	{
 		ProfileEnv.setUp();
 		var pm = new ProfileManager();
@@ -27,8 +27,8 @@ public class HudTests
 		var p = pm.create(0);
 		foreach (var u in new[] { "upg_defence", "upg_turret", "upg_mines", "upg_stun" })
 			p.doUpgrade(u, 1);
-		if (speedup)
-			p.usedBuildings[2] = "base_speedup";
+		if (building != null)
+			p.usedBuildings[2] = building;
 		p.save();
 		Engine.reset();
 		GameManager.isGameStarted = false;
@@ -42,7 +42,7 @@ public class HudTests
 
 	public HudTests()
 	{
-		start(false);
+		start(null);
 	}
 
 	static void frames(float seconds)
@@ -66,16 +66,6 @@ public class HudTests
 	{
 		UICamera.touchDown(0, pos(name));
 		UICamera.touchUp(0, pos(name));
-	}
-
-	static Enemy spawn(string name, float x, float z)
-	{
-		var d = Data.get<EnemyData>(name, DataType.Enemy);
-		var go = W.pool.lockObj("enemy/" + d.view);
-		W.enemies.addChildResetPRS(go);
-		var e = go.GetComponent<Enemy>();
-		e.beginAction(new Vector3(x, 0f, z), d);
-		return e;
 	}
 
 	static float stun(Enemy e)
@@ -103,14 +93,14 @@ public class HudTests
 		Assert.Equal(1f, W.modifiers.damageMult);
 
 		var mine = W.mines.GetComponentInChildren<MineExplosive>();
-		var scout = spawn("e_scout", mine.transform.position.x, mine.transform.position.z);
+		var scout = PlayTests.spawn("e_scout", mine.transform.position.x, mine.transform.position.z);
 		frames(0.1f);
 		Assert.DoesNotContain(scout, W.enemyList);
 		Assert.False(mine.gameObject.activeInHierarchy);
 		Assert.Equal(3, W.mineGrid.Count(c => c == MineGrid.Mine));
 		Assert.Equal(9, W.mineGridEmptyCount);
 		var freezing = W.mines.GetComponentInChildren<MineFreezing>();
-		scout = spawn("e_scout", freezing.transform.position.x, freezing.transform.position.z);
+		scout = PlayTests.spawn("e_scout", freezing.transform.position.x, freezing.transform.position.z);
 		frames(0.1f);
 		Assert.InRange(stun(scout), 2.8f, 3f);
 		Assert.Equal(10, W.mineGridEmptyCount);
@@ -119,8 +109,8 @@ public class HudTests
 	[Fact]
 	public void AoeDraggedOntoTheFieldPausesTheGameThenHitsWithinItsRadius()
 	{
-		var near = new[] { spawn("e_scout", 20f, 0f), spawn("e_scout", 24f, 4f) };
-		var far = spawn("e_scout", 20f, 20f);
+		var near = new[] { PlayTests.spawn("e_scout", 20f, 0f), PlayTests.spawn("e_scout", 24f, 4f) };
+		var far = PlayTests.spawn("e_scout", 20f, 20f);
 		UICamera.touchDown(2, pos("ability_aoe"));
 		UICamera.touchMove(2, screen(21f, 1f));
 		float x = far.getX();
@@ -138,8 +128,8 @@ public class HudTests
 	[Fact]
 	public void StunLastsItsDurationLessTheEmpResistance()
 	{
-		var tank = spawn("e_tank", 30f, 0f);
-		var walker = spawn("e_walker", 32f, 3f);
+		var tank = PlayTests.spawn("e_tank", 30f, 0f);
+		var walker = PlayTests.spawn("e_walker", 32f, 3f);
 		UICamera.touchDown(2, pos("ability_stun"));
 		UICamera.touchMove(2, screen(31f, 1f));
 		UICamera.touchUp(2, screen(31f, 1f));
@@ -151,7 +141,7 @@ public class HudTests
 	[Fact]
 	public void AnAreaAbilityReleasedOverAWidgetIsCancelled()
 	{
-		var scout = spawn("e_scout", 20f, 0f);
+		var scout = PlayTests.spawn("e_scout", 20f, 0f);
 		UICamera.touchDown(2, pos("ability_aoe"));
 		UICamera.touchMove(2, screen(20f, 0f));
 		UICamera.touchMove(2, pos("EnergyRestore"));
@@ -198,12 +188,22 @@ public class HudTests
 		Assert.Equal(new[] { "cannon(Clone)" }, names);
 	}
 
-	[Theory]
-	[InlineData(false, 20f)]
-	[InlineData(true, 17f)]
-	public void TheCooldownIsShortenedByTheSpeedUpBuilding(bool speedup, float cooldown)
+	[Fact]
+	public void TheEnergyGeneratorRaisesAndRestoresTheEnergy()
 	{
-		start(speedup);
+		start("base_energy_gen");
+		Assert.Equal(120, B.maxEnergy);
+		B.spentEnergy(50);
+		frames(5.1f);
+		Assert.Equal(75, B.curEnergy);
+	}
+
+	[Theory]
+	[InlineData(null, 20f)]
+	[InlineData("base_speedup", 17f)]
+	public void TheCooldownIsShortenedByTheSpeedUpBuilding(string building, float cooldown)
+	{
+		start(building);
 		tap("ability_defence");
 		frames(cooldown - 0.1f);
 		tap("ability_defence");

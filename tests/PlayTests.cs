@@ -38,7 +38,7 @@ public class PlayTests
 		W.levelPlayer.instantKillAll();
 	}
 
-	static Enemy spawn(string name, float x, float z)
+	internal static Enemy spawn(string name, float x, float z)
 	{
 		var d = Data.get<EnemyData>(name, DataType.Enemy);
 		var go = W.pool.lockObj("enemy/" + d.view);
@@ -73,10 +73,12 @@ public class PlayTests
 			e.damageable.onDamage(-1);
 		frames(0.1f);
 		Assert.Null(won);
+		Assert.Contains(W.sfx.GetComponentsInChildren<Explode>(), x => x.name == "final_explosion(Clone)");
 		frames(4f);
 		Assert.True(won);
 		Assert.True(GlobalCtx.S.g_playerWin);
 		Assert.Equal(6, GlobalCtx.S.g_killCount);
+		Assert.Equal(6, GameManager.currentProfile.getAchievments().First(a => a.getName() == "ach_kill_total").getCounter());
 		Assert.Equal(5 * 2 + 5, GlobalCtx.S.g_silverBonusAdd);
 		Assert.Equal(1 + 1, GlobalCtx.S.g_goldBonus);
 		Assert.Equal(100 + 50, GlobalCtx.S.g_silverBonus);
@@ -119,13 +121,14 @@ public class PlayTests
 		quiet();
 		var shield = W.playerControl.GetComponentInChildren<TurretShield>();
 		float full = shield.transform.localScale.z;
+		Assert.Equal(6f + 0.5f, full); // the shield generator's size
 		shoot(shield.transform.position + new Vector3(10f, 0f, 0f), 30);
 		frames(0.5f);
 		Assert.True(shield.transform.localScale.z < full);
 		frames(3f);
 		Assert.Equal(full, shield.transform.localScale.z);
 
-		var building = PlayerBase.S.aliveBuildings[0];
+		var building = PlayerBase.S.aliveBuildings[1];
 		shoot(building.transform.position + new Vector3(20f, 0f, 0f), 20);
 		frames(1f);
 		Assert.Equal(building.damageable.maxHp - 20, building.damageable.curHp);
@@ -133,6 +136,72 @@ public class PlayTests
 		frames(10.5f);
 		Assert.Equal(235, PlayerBase.S.curHP);
 		Assert.Equal(building.damageable.maxHp - 15, building.damageable.curHp);
+	}
+
+	[Fact]
+	public void InvulnerableBuildingsTakeNoHitADeadCoreIsRevivedAndTheBasesDeathIsALoss()
+	{
+		quiet();
+		var b = PlayerBase.S;
+		var core = b.aliveBuildings[0];
+		b.setInvulnerable(1f);
+		core.damageable.onDamage(-1);
+		Assert.Equal(250, b.curHP);
+		frames(1.1f);
+		core.damageable.onDamage(-1);
+		Assert.False(core.gameObject.activeInHierarchy);
+		frames(11.1f);
+		Assert.True(core.gameObject.activeInHierarchy);
+		Assert.Equal(5, core.damageable.curHp);
+		bool? won = null;
+		W.onLevelEnded += w => won = w;
+		foreach (var x in b.aliveBuildings.ToArray())
+			x.damageable.onDamage(-1);
+		Assert.False(won);
+	}
+
+	[Fact]
+	public void WithTwoTouchesTheLeftMovesTheRightAimsAndFiresAndAHiddenTurretReloads()
+	{
+		GameManager.S.windowManager.closeAll();
+		quiet();
+		UICamera.touchDown(1, new Vector2(200f, 480f));
+		UICamera.touchDown(2, new Vector2(1000f, 200f));
+		frames(0.5f);
+		Assert.InRange(W.playerControl.transform.position.z, 11f, 12f);
+		Assert.InRange(W.playerControl.GetComponentInChildren<ChildTurret>().transform.right.z, -0.35f, -0.32f); // 19.7 degrees
+		Assert.NotEmpty(W.bullets.GetComponentsInChildren<BulletBase>());
+		UICamera.touchUp(1, new Vector2(200f, 480f));
+		UICamera.touchUp(2, new Vector2(1000f, 200f));
+
+		Game.Weapon hidden = null;
+		W.onWeaponSwitch += (prev, cur) => hidden = prev;
+		W.toggleWeapon();
+		UICamera.touchDown(1, new Vector2(200f, 360f));
+		frames(0.1f);
+		UICamera.touchUp(1, new Vector2(200f, 360f));
+		W.toggleWeapon();
+		Assert.False(hidden.canShoot());
+		frames(1.5f);
+		Assert.True(hidden.canShoot());
+	}
+
+	[Fact]
+	public void ASlowDividesTheSpeedButNotABossAndAKilledEnemyIsReused()
+	{
+		quiet();
+		var walker = spawn("e_walker", 55f, 0f);
+		frames(1.5f);
+		float x = walker.getX();
+		frames(0.5f);
+		float full = x - walker.getX();
+		Assert.True(walker.applySlow(5f, 2f));
+		x = walker.getX();
+		frames(0.5f);
+		Assert.Equal(full / 2f, x - walker.getX(), 2);
+		Assert.False(spawn("e_boss", 55f, 10f).applySlow(5f, 2f));
+		walker.damageable.onDamage(-1);
+		Assert.Same(walker, spawn("e_walker", 55f, 0f));
 	}
 
 	[Fact]

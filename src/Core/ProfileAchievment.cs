@@ -73,11 +73,6 @@ namespace Core
 			return _counter;
 		}
 
-		public bool isDone()
-		{
-			return _done;
-		}
-
 		public void incrementCounter()
 		{
 			_counter++;

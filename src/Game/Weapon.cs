@@ -22,7 +22,7 @@ namespace Game
 		public WeaponData data { get { return _data; } }
 
 		/// <summary>
-		/// view may be null (an enemy weapon with no turret): it then aims but never fires.
+		/// view may be null (an enemy weapon with no turret): it then never turns or fires.
 		/// isPlayer: the bullets hit enemies and the player's modifiers apply.
 		/// </summary>
 		public static Weapon createWeapon (ChildTurret view, WeaponData data, UpgradedData uData, bool isPlayer)
@@ -147,7 +147,7 @@ namespace Game
 			for (int i = 0, cnt = list.Count; i < cnt; ++i)
 			{
 				float d = (list [i].transform.position - pos).sqrMagnitude;
-				if (d <= best && list [i].isAlive ())
+				if (d <= best)
 				{
 					best = d;
 					target = list [i];

@@ -161,7 +161,6 @@ namespace GameData
 		/// The logic class: Game. plus this.
 		/// </summary>
 		public string logic;
-		public string icon;
 		/// <summary>
 		/// Seconds.
 		/// </summary>

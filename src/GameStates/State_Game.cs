@@ -1,4 +1,3 @@
-using System;
 using Core;
 using UnityEngine;
 using UI;
@@ -12,24 +11,18 @@ namespace GameStates
 	/// </summary>
 	class State_Game : GameState
 	{
-		GameHUD _hud;
 		bool _ended;
 
 		public override void activate(object[] args)
 		{
-			_hud = UnityEngine.Object.FindObjectOfType<GameHUD>();
-			GameWorld.S.play(_hud);
+			GameWorld.S.play(UnityEngine.Object.FindObjectOfType<GameHUD>());
 			_ended = false;
 			GameWorld.S.onLevelEnded += onLevelEnded;
 		}
 
 		public override void deactivate()
 		{
-			_hud = null;
-			if (GameWorld.S != null)
-			{
-				GameWorld.S.onLevelEnded -= onLevelEnded;
-			}
+			GameWorld.S.onLevelEnded -= onLevelEnded;
 			GameManager.S.windowManager.closeAll();
 		}
 

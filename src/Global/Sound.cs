@@ -36,14 +36,13 @@ class SoundDB
 }
 
 /// <summary>
-/// Plays sounds; looped ones run until stopped. Nothing is heard here: what plays is logged, and
-/// the looped clips playing are kept.
+/// Plays sounds; looped ones run until stopped. Nothing is heard here: what plays is logged.
 /// </summary>
 class SoundManager : MonoBehaviour
 {
 	public static SoundManager instance = null;
 
-	public readonly List<AudioClip> looped = new List<AudioClip>();
+	List<AudioClip> _looped = new List<AudioClip>();
 	public bool audioPaused { get; private set; }
 
 	void Awake()
@@ -72,13 +71,13 @@ class SoundManager : MonoBehaviour
 
 	public void PlaySoundLooped(AudioClip clip)
 	{
-		looped.Add(clip);
+		_looped.Add(clip);
 		Debug.Log("sound: loop " + clip.name);
 	}
 
 	public void stopPlayingSound(AudioClip clip)
 	{
-		if (looped.Remove(clip))
+		if (_looped.Remove(clip))
 		{
 			Debug.Log("sound: stop " + clip.name);
 		}

@@ -5,8 +5,7 @@ using UnityEngine;
 namespace common
 {
 	/// <summary>
-	/// Texts by key, from Resources/data/strings: one "key=text" a line, "\n" in a text is a line
-	/// break. An unknown key comes back as itself.
+	/// Texts by key, from Resources/data/strings: one "key=text" a line. An unknown key comes back as itself.
 	/// </summary>
 	public static class LocDB
 	{
@@ -37,7 +36,7 @@ namespace common
 			{
 				var i = line.IndexOf('=');
 				if (i > 0)
-					_strings[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim().Replace("\\n", "\n");
+					_strings[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
 			}
 		}
 	}

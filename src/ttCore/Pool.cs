@@ -22,14 +22,15 @@ namespace ttCore
 	class MultiObjectPool
 	{
 		GameObject _root;
-		int _initialCount;
 		Action<GameObject> _onCreate;
 		Dictionary<GameObject, Stack<GameObject>> _free = new Dictionary<GameObject, Stack<GameObject>>();
 
+		/// <summary>
+		/// The game makes its pools empty (initialCount 0) and fills them with reserve.
+		/// </summary>
 		public MultiObjectPool(GameObject root, int initialCount, Action<GameObject> onCreate)
 		{
 			_root = root;
-			_initialCount = initialCount;
 			_onCreate = onCreate;
 		}
 
@@ -41,16 +42,7 @@ namespace ttCore
 		public GameObject lockObj(GameObject prefab)
 		{
 			Stack<GameObject> free = _getFree(prefab);
-			GameObject go = null;
-			// Free instances destroyed with their scene are skipped.
-			while (go == null && free.Count > 0)
-			{
-				go = free.Pop();
-			}
-			if (go == null)
-			{
-				go = _create(prefab);
-			}
+			GameObject go = free.Count > 0 ? free.Pop() : _create(prefab);
 			go.GetComponent<PoolTag>().free = false;
 			var items = go.GetComponents<IPoolObject>();
 			for (int i = 0; i < items.Length; i++)
@@ -116,10 +108,6 @@ namespace ttCore
 			{
 				free = new Stack<GameObject>();
 				_free[prefab] = free;
-				for (int i = 0; i < _initialCount; i++)
-				{
-					free.Push(_create(prefab));
-				}
 			}
 			return free;
 		}

@@ -12,9 +12,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public enum SavedGameRequestStatus
 	{
 		Success,
-		TimeoutError,
 		InternalError,
-		AuthenticationError,
 		BadInputError,
 	}
 
@@ -29,30 +27,19 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		string Filename { get; }
 	}
 
+	// The description only shows in the service's own saved-games screen, which is not here.
 	public struct SavedGameMetadataUpdate
 	{
-		string _description;
-
-		public string UpdatedDescription
-		{
-			get { return _description; }
-		}
-
 		public struct Builder
 		{
-			string _description;
-
 			public Builder WithUpdatedDescription(string description)
 			{
-				_description = description;
 				return this;
 			}
 
 			public SavedGameMetadataUpdate Build()
 			{
-				var u = new SavedGameMetadataUpdate();
-				u._description = _description;
-				return u;
+				return new SavedGameMetadataUpdate();
 			}
 		}
 	}
@@ -68,12 +55,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	{
 		public bool IsOpen { get; set; }
 		public string Filename { get; set; }
-		public string Description { get; set; }
-
-		public override string ToString()
-		{
-			return "[SavedGame " + Filename + (IsOpen ? " open" : " closed") + ": " + Description + "]";
-		}
 	}
 
 	class FileSavedGameClient : ISavedGameClient
@@ -119,7 +100,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			game.IsOpen = false;
 			var result = new FileSavedGame();
 			result.Filename = game.Filename;
-			result.Description = updateForMetadata.UpdatedDescription;
 			try
 			{
 				File.WriteAllBytes(path(game), updatedBinaryData);

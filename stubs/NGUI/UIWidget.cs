@@ -94,37 +94,15 @@ public class UIWidget : MonoBehaviour
 	}
 }
 
+// No sprite sheets are loaded here: a sprite has no native size, so MakePixelPerfect keeps its size.
 public class UIAtlas : MonoBehaviour
 {
-	[Serializable]
-	public class Sprite
-	{
-		public string name;
-		public int width;
-		public int height;
-	}
-
-	public List<Sprite> spriteList = new List<Sprite>();
-
-	public Sprite GetSprite(string name)
-	{
-		return spriteList.Find(x => x.name == name);
-	}
 }
 
 public class UISprite : UIWidget
 {
 	public UIAtlas atlas { get; set; }
 	public string spriteName { get; set; }
-
-	public override void MakePixelPerfect()
-	{
-		var s = atlas != null ? atlas.GetSprite(spriteName) : null;
-		if (s != null)
-		{
-			setNativeSize(s.width, s.height);
-		}
-	}
 }
 
 public class UITexture : UIWidget

@@ -20,11 +20,6 @@ namespace Services
 			}
 		}
 
-		public static bool isAdReady(string placement)
-		{
-			return false;
-		}
-
 		// Returns whether an ad was shown: never here.
 		public static bool showAd(string placement)
 		{

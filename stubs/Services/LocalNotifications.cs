@@ -13,7 +13,6 @@ namespace Services
 			public int id;
 			public string title;
 			public string body;
-			public int delaySeconds;
 			public int repeatSeconds;
 			public DateTime fireTime;
 		}
@@ -28,7 +27,6 @@ namespace Services
 			n.id = id;
 			n.title = title;
 			n.body = body;
-			n.delaySeconds = delaySeconds;
 			n.repeatSeconds = repeatSeconds;
 			n.fireTime = DateTime.Now.AddSeconds(delaySeconds);
 			pending.Add(n);

@@ -23,30 +23,14 @@ namespace UnityEngine
 			set { _go.name = value; }
 		}
 
-		public string tag
-		{
-			get { return _go.tag; }
-			set { _go.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return _go.tag == tag;
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return _go.GetComponent(type);
-		}
-
 		public T GetComponent<T>()
 		{
 			return _go.GetComponent<T>();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return _go.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -64,19 +48,9 @@ namespace UnityEngine
 			return _go.GetComponentsInChildren<T>(false);
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			return _go.GetComponentsInChildren<T>(includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return _go.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			_go.SendMessage(methodName, value, options);
 		}
 	}
 

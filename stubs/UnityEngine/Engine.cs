@@ -48,7 +48,6 @@ namespace UnityEngine
 		/// <summary>The app ends as on a phone: every scene object is destroyed (OnDestroy).</summary>
 		public static void quit()
 		{
-			Application.isQuitting = true;
 			_destroyAll(false);
 		}
 
@@ -70,7 +69,6 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Input._clear();
 			Application.quitRequested = false;
-			Application.isQuitting = false;
 		}
 
 		static void _destroyAll(bool assets)
@@ -315,7 +313,7 @@ namespace UnityEngine
 				foreach (Component c in go._components)
 				{
 					SphereCollider s = c as SphereCollider;
-					if (s != null && s.enabled && !s._destroyed)
+					if (s != null && !s._destroyed)
 					{
 						cols.Add(s);
 					}
@@ -328,7 +326,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < cols.Count; j++)
 				{
 					SphereCollider a = cols[i], b = cols[j];
-					if (!a.isTrigger && !b.isTrigger || !a._overlaps(b.worldCenter, b.worldRadius))
+					if (!a.isTrigger && !b.isTrigger || !a._overlaps(b.transform.position, b.worldRadius))
 					{
 						continue;
 					}

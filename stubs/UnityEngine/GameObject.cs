@@ -1,7 +1,6 @@
 // Stand-in for Unity's GameObject (UnityEngine): active flags, components, scene membership, messages on activation.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -39,11 +38,6 @@ namespace UnityEngine
 			get { return _transform; }
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public bool activeSelf
 		{
 			get { return _activeSelf; }
@@ -57,16 +51,6 @@ namespace UnityEngine
 		public bool activeInHierarchy
 		{
 			get { return !_asset && !_destroyed && _activeChain; }
-		}
-
-		public Scene scene
-		{
-			get { return new Scene(_scene); }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		public void SetActive(bool value)
@@ -214,16 +198,6 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{

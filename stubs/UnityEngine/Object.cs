@@ -87,16 +87,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return _instantiate(original, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return _instantiate(original, parent);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)_instantiate(original, null);
@@ -177,7 +167,7 @@ namespace UnityEngine
 
 		static readonly Assembly _engineAssembly = typeof(Object).Assembly;
 
-		// Unity's rules: public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type.
+		// Unity's rules: public, not static/readonly/[NonSerialized], of a serializable type.
 		// Stand-in engine classes copy all their fields except [NonSerialized] ones.
 		internal static void _copyFields(object src, object dst, Type type, Dictionary<Object, Object> map)
 		{
@@ -195,7 +185,7 @@ namespace UnityEngine
 					{
 						f.SetValue(dst, _copyValue(v, map, 0, true));
 					}
-					else if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && _serializable(f.FieldType, true))
+					else if (f.IsPublic && _serializable(f.FieldType, true))
 					{
 						f.SetValue(dst, _copyValue(v, map, 0, false));
 					}
@@ -282,7 +272,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && _serializable(f.FieldType, true))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && f.IsPublic && _serializable(f.FieldType, true))
 					{
 						f.SetValue(n, _copyValue(f.GetValue(v), map, depth + 1, false));
 					}
@@ -290,16 +280,6 @@ namespace UnityEngine
 			}
 			return n;
 		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]

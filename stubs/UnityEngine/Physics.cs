@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 
 		internal virtual bool _overlaps(Vector3 point, float radius)
@@ -17,13 +16,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
-
-		internal Vector3 worldCenter
-		{
-			get { return transform.TransformPoint(center); }
-		}
 
 		/// <summary>radius scaled by the largest axis of lossyScale.</summary>
 		internal float worldRadius
@@ -38,13 +31,13 @@ namespace UnityEngine
 		internal override bool _overlaps(Vector3 point, float r)
 		{
 			float d = worldRadius + r;
-			return (worldCenter - point).sqrMagnitude <= d * d;
+			return (transform.position - point).sqrMagnitude <= d * d;
 		}
 	}
 
 	public static class Physics
 	{
-		/// <summary>Every enabled collider on an active object that touches the sphere.</summary>
+		/// <summary>Every collider on an active object that touches the sphere.</summary>
 		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
 			var list = new List<Collider>();
@@ -57,7 +50,7 @@ namespace UnityEngine
 				foreach (Component c in go._components)
 				{
 					Collider col = c as Collider;
-					if (col != null && col && col.enabled && col._overlaps(position, radius))
+					if (col != null && col && col._overlaps(position, radius))
 					{
 						list.Add(col);
 					}

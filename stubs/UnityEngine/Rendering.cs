@@ -83,7 +83,6 @@ namespace UnityEngine
 				Material[] m = materials;
 				return m.Length > 0 ? m[0] : null;
 			}
-			set { materials = new Material[] { value }; }
 		}
 
 		public bool enabled { get; set; } = true;

@@ -36,8 +36,7 @@ namespace UnityEngine
 			{
 				if (File.Exists(file + ext))
 				{
-					byte[] bytes = File.ReadAllBytes(file + ext);
-					o = new TextAsset(bytes);
+					o = new TextAsset(File.ReadAllBytes(file + ext));
 					break;
 				}
 			}
@@ -75,17 +74,11 @@ namespace UnityEngine
 	{
 		readonly byte[] _bytes;
 
-		public TextAsset(string text)
-		{
-			_bytes = Encoding.UTF8.GetBytes(text);
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			_bytes = bytes;
 		}
 
-		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); } }
 	}
 
@@ -98,15 +91,10 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		float _length;
-
-		/// <summary>Stand-in: a silent clip of the given length.</summary>
+		/// <summary>Stand-in: a silent clip (the game never asks its length).</summary>
 		public AudioClip(string name, float length)
 		{
 			this.name = name;
-			_length = length;
 		}
-
-		public float length { get { return _length; } }
 	}
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 	/// <summary>Scene work here finishes at once.</summary>
 	public class AsyncOperation
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 }
 
@@ -29,7 +27,6 @@ namespace UnityEngine.SceneManagement
 			_name = name;
 		}
 
-		public string name { get { return _name; } }
 		public bool isLoaded { get { return _name != null && SceneManager._loaded.Contains(_name); } }
 	}
 

@@ -49,7 +49,6 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		/// <summary>Set by Quit(); the host then calls Engine.quit().</summary>
 		public static bool quitRequested { get; internal set; }
-		public static bool isQuitting { get; internal set; }
 
 		public static void Quit()
 		{
@@ -59,7 +58,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27
 	}
 
@@ -103,20 +101,20 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1280;
-		public static int height { get; set; } = 720;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
-	public sealed class SleepTimeout
+	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
 	}
 
-	public class GUI
+	public static class GUI
 	{
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		public static Matrix4x4 matrix { get; set; }
 	}
 
 	public static class Random

@@ -46,12 +46,6 @@ namespace UnityEngine
 			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
@@ -60,16 +54,6 @@ namespace UnityEngine
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
 		}
 
 		public Vector3 TransformPoint(Vector3 position)
@@ -98,43 +82,9 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public int childCount
-		{
-			get { return _children.Count; }
-		}
-
 		public Transform GetChild(int index)
 		{
 			return _children[index];
-		}
-
-		/// <summary>A direct child by name, or a path of names separated by '/'.</summary>
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				Transform found = null;
-				foreach (Transform c in t._children)
-				{
-					if (c.name == part)
-					{
-						found = c;
-						break;
-					}
-				}
-				if (found == null)
-				{
-					return null;
-				}
-				t = found;
-			}
-			return t;
-		}
-
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
 		}
 
 		public void SetParent(Transform p, bool worldPositionStays)

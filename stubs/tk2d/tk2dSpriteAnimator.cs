@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimationClip
 {
-	public string name = "default";
 	public float duration = 0.5f;
 }
 

@@ -77,15 +77,6 @@ namespace GameData.Upgrades
 		public int level;
 	}
 
-	/// <summary>
-	/// One level of an upgrade: its price and the change it adds to the item's stats.
-	/// </summary>
-	public class UpgradeLevel : UpgradedData
-	{
-		public int gold;
-		public int silver;
-	}
-
 	public class UpgradeData : NamedData
 	{
 		/// <summary>
@@ -99,14 +90,9 @@ namespace GameData.Upgrades
 		public int minPlayerLevel;
 		public UpgradeRequirement[] needOpenAll;
 		/// <summary>
-		/// levels[i] is what level i+1 adds.
+		/// levels[i] is the change level i+1 adds to the item's stats.
 		/// </summary>
-		public UpgradeLevel[] levels = new UpgradeLevel[0];
-
-		public int getMaxLevel()
-		{
-			return levels.Length;
-		}
+		public UpgradedData[] levels = new UpgradedData[0];
 
 		/// <summary>
 		/// Adds the changes of levels 1 to level (at most the last) to res.
