@@ -107,6 +107,7 @@ namespace Host
 				make("turret1", go, typeof(WeaponRef));
 			}
 			make("trail", go, typeof(Sfx.Landscape.TrailRef));
+			go.AddComponent<LostPolygon.SwiftShadows.SwiftShadow>();
 			go.AddComponent<DamageableObject>();
 			Enemy e = go.AddComponent<Enemy>();
 			e.builtinTurret = builtin;
@@ -125,6 +126,7 @@ namespace Host
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0f, 50f, 0f);
 			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			cam.AddComponent<EZCameraShake.CameraShaker>();
 			Camera c = cam.AddComponent<Camera>();
 			c.orthographic = true;
 			c.orthographicSize = 34f;

@@ -18,6 +18,7 @@ namespace Host
 			{
 				menu.slots[i] = button(menu, "Slot" + i, 480 - i * 120);
 			}
+			button(menu, "Achievements", 100);
 			Resources.registerPrefab("ui/MainMenu", menu.gameObject);
 
 			var im = window<IntermissionWindow>("Intermission");
@@ -25,7 +26,8 @@ namespace Host
 			im.kills = label(im, "Kills", 500);
 			im.gold = label(im, "Gold", 420);
 			im.silver = label(im, "Silver", 340);
-			button(im, "Continue", 180);
+			im.achievments = label(im, "Achieved", 260);
+			button(im, "Continue", 140);
 			Resources.registerPrefab("ui/Intermission", im.gameObject);
 
 			var tut = window<TutorialWindow>("GameTutorial");

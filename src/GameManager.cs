@@ -124,6 +124,7 @@ internal class GameManager : MonoBehaviour
         }
 
         NotificationManager.init();
+        gpgsManager.OnCloudProfileStatusChanged = onCloudProfileStatusChanged;
     }
 
 	void Start()
@@ -328,6 +329,25 @@ internal class GameManager : MonoBehaviour
         }
 
         gpgsManager.onAuthenticationEnded -= OnGPGSConnected;
+    }
+
+    /// <summary>
+    /// A slot's cloud save, read after sign-in, becomes the slot's profile when the slot is empty
+    /// on this install; a local profile is never overwritten.
+    /// </summary>
+    void onCloudProfileStatusChanged(int index)
+    {
+        Profile cloud = gpgsManager.getCloudProfile(index).GetCloudProfile();
+        if (cloud == null || profiles.exists(index))
+            return;
+
+        cloud.afterLoad();
+        profiles.setNew(cloud, index);
+        Debug.Log("Profile #" + index + ": taken from the cloud");
+        if (_currentStateId == State.MainMenu)
+        {
+            FindObjectOfType<MainMenuWindow>().open(null);
+        }
     }
 
     public void InitStore(Action onSuccess, Action<string> onError)

@@ -497,7 +497,7 @@ class GameWorld : MonoBehaviour
 
         // Pooled bullets are capped at 60 across all types. For example, with 50 present and 20
         // requested, 10 are reserved and a warning is logged.
-        int currentBulletCount = pool.Root.GetComponentsInChildren<BulletBase>().Count();
+        int currentBulletCount = pool.Root.GetComponentsInChildren<BulletBase>(true).Count();
 
         var maxBullets = 60;
 

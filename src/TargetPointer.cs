@@ -96,6 +96,12 @@ class TargetPointer : MonoBehaviour, IPoolObject
 			return;
 		_updatePosition ();
 	}
+	void OnPress (bool pressed)
+	{
+		// A release without a drag gets no OnDragEnd, so it ends the pointer here as any release does.
+		if (!pressed)
+			OnDragEnd ();
+	}
 	void OnDragEnd ()
 	{
 		if (!enabled || mTouchID != UICamera.currentTouchID)

@@ -83,6 +83,9 @@ public class FlowTests
 		Assert.Equal(S.Game, gm.currentStateId);
 		Assert.Equal(0, GameWorld.S.currentLevel);
 		Assert.Null(find("Slot1"));
+		// The daily visit: day 1 of a new profile.
+		Assert.Equal(GameData.Data.globals.startupSilver + GameData.Data.globals.everyDay[0], GameManager.currentProfile.getSilver());
+		Assert.False(GameManager.currentProfile.isTodayNotVisited());
 	}
 
 	[Fact]
@@ -96,25 +99,38 @@ public class FlowTests
 		GlobalCtx.S.g_playerWin = true;
 		GameWorld.S.onLevelEnded(true);
 		GameWorld.S.onLevelEnded(true);
-		Assert.Equal(gold + 3, p.getGold());
+		// ach_no_damage (5 gold) is reached by this win and paid once.
+		Assert.Equal(gold + 3 + 5, p.getGold());
 		Assert.Equal(silver + 40, p.getSilver());
+		Assert.Null(p.checkAchievments());
 		var saved = new ProfileManager();
 		saved.load();
 		Assert.Equal(1, saved.get(0).getCurrentLevel());
 		Assert.Equal(1, saved.get(0)._winCounter);
-		Assert.Equal(gold + 3, saved.get(0).getGold());
+		Assert.Equal(gold + 3 + 5, saved.get(0).getGold());
+		Assert.Null(saved.get(0).checkAchievments());
 
 		frames(1);
 		Assert.Equal(S.Intermission, gm.currentStateId);
 		Assert.False(SceneManager.GetSceneByName("game").isLoaded);
 		Assert.Equal("Victory", text("Result"));
 		Assert.Equal("Gold: 3", text("Gold"));
+		Assert.Equal("Achievements: ach_no_damage", text("Achieved"));
 		tap("Close");
 		tap("Continue");
 		tap("Close");
 		Assert.Equal(S.MainMenu, gm.currentStateId);
 		play(0);
 		Assert.Equal(1, GameWorld.S.currentLevel);
+	}
+
+	[Fact]
+	public void AWinOnTheLastLevelStaysOnIt()
+	{
+		gm.profiles.create(0).setCurrentLevel(2);
+		play(0);
+		GameWorld.S.onLevelEnded(true);
+		Assert.Equal(2, GameManager.currentProfile.getCurrentLevel());
 	}
 
 	[Fact]

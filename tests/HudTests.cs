@@ -142,6 +142,8 @@ public class HudTests
 	public void AnAreaAbilityReleasedOverAWidgetIsCancelled()
 	{
 		var scout = PlayTests.spawn("e_scout", 20f, 0f);
+		tap("ability_aoe");
+		Assert.False(GameTime.gamePaused);
 		UICamera.touchDown(2, pos("ability_aoe"));
 		UICamera.touchMove(2, screen(20f, 0f));
 		UICamera.touchMove(2, pos("EnergyRestore"));
@@ -166,8 +168,10 @@ public class HudTests
 	}
 
 	[Fact]
-	public void EnergyRestorePaysGoldAndIsRefusedWithoutIt()
+	public void EnergyRestorePaysGoldAndIsRefusedAtFullEnergyOrWithoutGold()
 	{
+		tap("EnergyRestore");
+		Assert.Equal(10, GameManager.currentProfile.getGold());
 		B.spentEnergy(80);
 		tap("EnergyRestore");
 		tap("EnergyRestore");

@@ -56,6 +56,7 @@ public class PlayTests
 	[Fact]
 	public void WavesSpawnAtSpawnXAndTheLastKillWinsWithRewards()
 	{
+		GameManager.S.windowManager.closeAll();
 		PlayerBase.S.setInvulnerable(1000f);
 		Assert.Equal(6, GlobalCtx.S.g_enemyMaxCount);
 		frames(2.1f);
@@ -74,6 +75,10 @@ public class PlayTests
 		frames(0.1f);
 		Assert.Null(won);
 		Assert.Contains(W.sfx.GetComponentsInChildren<Explode>(), x => x.name == "final_explosion(Clone)");
+		// Back while the explosions play: the level is decided, it is not abandoned.
+		Input.pressKey(KeyCode.Escape);
+		frames(0.1f);
+		Assert.Null(won);
 		frames(4f);
 		Assert.True(won);
 		Assert.True(GlobalCtx.S.g_playerWin);
@@ -231,7 +236,27 @@ public class PlayTests
 		W.cacheBullet("b_aa", 20f, 120);
 		Assert.Equal(before + 13, pooled());
 		W.cacheBullet("cannon", 100);
-		Assert.Equal(before + 13 + 60, pooled());
+		Assert.Equal(60, pooled());
+	}
+
+	[Fact]
+	public void ATestRunsMenuIsTheBootScenesAndPlaysTheNextLevel()
+	{
+		W.instantLose();
+		frames(0.1f);
+		GameManager.S.switchState(GameManager.State.MainMenu);
+		frames(0.1f);
+		Assert.Null(W);
+		Assert.Equal(GameManager.State.MainMenu, GameManager.S.currentStateId);
+		var p = Host.Scenes.find("Slot0").transform.position;
+		UICamera.touchDown(0, new Vector2(p.x, p.y));
+		UICamera.touchUp(0, new Vector2(p.x, p.y));
+		frames(0.1f);
+		Assert.Equal(GameManager.State.Game, GameManager.S.currentStateId);
+		W.instantLose();
+		frames(0.1f);
+		Assert.Equal(GameManager.State.Intermission, GameManager.S.currentStateId);
+		Assert.NotNull(Host.Scenes.find("Continue"));
 	}
 
 	class Owner : IAIObject

@@ -228,24 +228,22 @@ public class ProfileTests
 			p.onAbilityUsed(data<AbilityData>("ability_aoe", DataType.Ability));
 		p.doUpgrade("upg_base", 1);
 		p.doUpgrade("upg_base", 2);
+		var gold = p.getGold();
+		var silver = p.getSilver();
 		GlobalCtx.S.g_playerWin = true;
 		for (var i = 0; i < 3; i++)
 			_pm.onLevelEnd(true);
+		Assert.Equal(new[] { "ach_kill_boss", "ach_no_damage", "ach_upgrade_base", "ach_use_aoe", "ach_win" }, GlobalCtx.S.g_missionAchievments);
+		Assert.Equal(gold + 20, p.getGold());
+		Assert.Equal(silver + 350, p.getSilver());
+		Assert.Null(p.checkAchievments());
 		p.save();
 
 		var q = new ProfileManager();
 		q.load();
 		var counters = p.getAchievments().Select(x => x.getName() + "=" + x.getCounter());
 		Assert.Equal(counters, q.get(0).getAchievments().Select(x => x.getName() + "=" + x.getCounter()));
-
-		var gold = p.getGold();
-		var silver = p.getSilver();
-		var reached = new System.Collections.Generic.List<string>();
-		for (var a = p.checkAchievments(); a != null; a = p.checkAchievments())
-			reached.Add(a.getName());
-		Assert.Equal(new[] { "ach_kill_boss", "ach_no_damage", "ach_upgrade_base", "ach_use_aoe", "ach_win" }, reached);
-		Assert.Equal(gold + 20, p.getGold());
-		Assert.Equal(silver + 350, p.getSilver());
+		Assert.Null(q.get(0).checkAchievments());
 	}
 
 	[Fact]

@@ -39,14 +39,11 @@ public class ServiceTests
 		get { return GameManager.S; }
 	}
 
-	static string log(Action a)
+	static void tap(string name)
 	{
-		TextWriter old = Console.Out;
-		StringWriter sw = new StringWriter();
-		Console.SetOut(sw);
-		try { a(); }
-		finally { Console.SetOut(old); }
-		return sw.ToString();
+		Vector3 p = Host.Scenes.find(name).transform.position;
+		UICamera.touchDown(0, new Vector2(p.x, p.y));
+		UICamera.touchUp(0, new Vector2(p.x, p.y));
 	}
 
 	[Fact]
@@ -64,19 +61,6 @@ public class ServiceTests
 		Assert.Empty(LocalNotifications.pending);
 		Engine.quit();
 		Assert.Equal(3, LocalNotifications.pending.Count);
-	}
-
-	[Fact]
-	public void AchievementsSignInFirstThenShow()
-	{
-		string text = log(() => gm.OpenAndroidAchivements());
-		Assert.True(gm.gpgsManager.Authenticated);
-		Assert.False(gm.gpgsManager.Authenticating);
-		Assert.Contains("signed in", text);
-		Assert.Contains("achievements UI", text);
-		text = log(() => gm.OpenAndroidAchivements());
-		Assert.DoesNotContain("signed in", text);
-		Assert.Contains("achievements UI", text);
 	}
 
 	[Fact]
@@ -113,31 +97,28 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void ProfileGoesToTheCloudAndComesBackOnAnotherInstall()
+	public void TheAchievementsButtonSignsInOnceAndACloudSaveFillsOnlyAnEmptySlotOnAnotherInstall()
 	{
-		gm.OpenAndroidAchivements();
-		int changed = -1;
-		gm.gpgsManager.OnCloudProfileStatusChanged = i => changed = i;
+		tap("Achievements");
+		Assert.True(gm.gpgsManager.Authenticated);
+		int signIns = 0;
+		gm.gpgsManager.onAuthenticationEnded += ok => signIns++;
+		tap("Achievements");
+		Assert.Equal(0, signIns);
 		Profile p = gm.profiles.create(0);
 		p.changeGold(123);
 		p.save();
-		int gold = p.getGold();
-		Assert.Equal(0, changed);
-		GPCloudProfile cloud = gm.gpgsManager.getCloudProfile(0);
-		Assert.True(cloud.IsCloudSaveExist());
-		Assert.Equal(gold, cloud.GetCloudProfile().getGold());
-		Assert.False(gm.gpgsManager.getCloudProfile(1).IsCloudSaveExist());
+		gm.profiles.create(1);
 
 		File.Delete(Path.Combine(_dir, "profile_0.userx"));
 		boot();
-		Assert.Null(gm.profiles.get(0));
-		gm.OpenAndroidAchivements();
-		cloud = gm.gpgsManager.getCloudProfile(0);
-		bool loaded = false;
-		cloud.LoadProfile(r => loaded = r);
-		Assert.True(loaded);
-		gm.profiles.setNew(cloud.GetCloudProfile(), 0);
-		Assert.Equal(gold, GameManager.currentProfile.getGold());
+		Profile local = gm.profiles.get(1);
+		local.changeGold(7);
+		local.save();
+		tap("Achievements");
+		Assert.Equal(p.getGold(), gm.profiles.get(0).getGold());
+		Assert.Same(local, gm.profiles.get(1));
+		Assert.StartsWith("Slot 1: level 1, gold " + p.getGold(), Host.Scenes.find("Slot0").GetComponentInChildren<UILabel>().text);
 	}
 
 	[Fact]

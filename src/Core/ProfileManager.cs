@@ -281,6 +281,11 @@ namespace Core
 			if (_current != null)
 			{
 				_current.onMissionEnded();
+				// Each achievement the mission completed is paid once and listed for the intermission.
+				for (var a = _current.checkAchievments(); a != null; a = _current.checkAchievments())
+				{
+					GlobalCtx.S.g_missionAchievments.Add(a.getName());
+				}
 			}
 		}
 

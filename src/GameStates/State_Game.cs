@@ -7,7 +7,8 @@ namespace GameStates
 	/// <summary>
 	/// The level being played: starts it with the scene's HUD; GameWorld then runs it in its own
 	/// Update. When it ends the profile gets the level's rewards (once), and the next update goes
-	/// to Intermission. Back closes a window over the game, else abandons the level as a loss.
+	/// to Intermission. Back closes a window over the game, else abandons the level as a loss
+	/// unless it is already decided (a win waits for its explosions before it ends).
 	/// </summary>
 	class State_Game : GameState
 	{
@@ -36,7 +37,7 @@ namespace GameStates
 
 		public override bool processBack()
 		{
-			if (!GameManager.S.windowManager.back(false) && !_ended)
+			if (!GameManager.S.windowManager.back(false) && !_ended && !GlobalCtx.S.g_playerWin)
 			{
 				Debug.Log("Game: level abandoned");
 				GameWorld.S.instantLose();
@@ -53,7 +54,7 @@ namespace GameStates
 			p.changeSilver(GlobalCtx.S.g_silverBonus);
 			if (isWin)
 			{
-				p.setCurrentLevel(p.getCurrentLevel() + 1);
+				p.setCurrentLevel(Mathf.Min(p.getCurrentLevel() + 1, GameData.Data.levels.Length - 1));
 				p._winCounter++;
 			}
 			p.save();

@@ -1,5 +1,6 @@
 using UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace GameStates
 {
@@ -10,6 +11,13 @@ namespace GameStates
 	{
 		public override void activate(object[] args)
 		{
+			// A test run's game scene holds its own GameManager: the boot scene takes the place of
+			// every scene loaded, as a launch from boot, and its GameManager opens the menu.
+			if (GameWorld.S != null && GameWorld.S.testRun)
+			{
+				SceneManager.LoadScene("boot");
+				return;
+			}
 			GameManager.S.windowManager.pushWindow(WindowManager.Window.MainMenu);
 		}
 

@@ -7,8 +7,9 @@ namespace UI
 	/// <summary>
 	/// The in-game HUD on the field (UICamera.fallThrough): each touch held on the field is in
 	/// GameWorld.touches until it is lifted. Its buttons: "WeaponSwitch", "EnergyRestore" (pays
-	/// PlayerBase.energyRestoreCost in gold) and, from the abilityButton template, one button per
-	/// ability the profile has unlocked, named after the ability, abilityStep apart.
+	/// PlayerBase.energyRestoreCost in gold, refused at full energy) and, from the abilityButton
+	/// template, one button per ability the profile has unlocked, named after the ability,
+	/// abilityStep apart.
 	/// </summary>
 	class GameHUD : WindowView, IGameHUD
 	{
@@ -41,6 +42,11 @@ namespace UI
 			{
 				GameWorld.S.toggleWeapon();
 				Debug.Log("HUD: weapon " + GameWorld.S.playerControl.GetComponentInChildren<ChildTurret>().name);
+				return;
+			}
+			if (PlayerBase.S.curEnergy >= PlayerBase.S.maxEnergy)
+			{
+				Debug.Log("Energy restore refused: energy full, " + PlayerBase.S.curEnergy + "/" + PlayerBase.S.maxEnergy);
 				return;
 			}
 			var p = GameManager.currentProfile;

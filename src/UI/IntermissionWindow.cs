@@ -3,7 +3,8 @@ using UnityEngine;
 namespace UI
 {
 	/// <summary>
-	/// The result of the mission just played, from GlobalCtx; "Continue" returns to the main menu.
+	/// The result of the mission just played, from GlobalCtx, with the achievements it completed;
+	/// "Continue" returns to the main menu.
 	/// </summary>
 	class IntermissionWindow : WindowView
 	{
@@ -11,6 +12,7 @@ namespace UI
 		public UILabel kills;
 		public UILabel gold;
 		public UILabel silver;
+		public UILabel achievments;
 
 		public override void open(object[] args)
 		{
@@ -19,7 +21,8 @@ namespace UI
 			kills.text = "Kills: " + ctx.g_killCount + " / " + ctx.g_enemyMaxCount;
 			gold.text = "Gold: " + (ctx.g_goldBonus + ctx.g_goldBonusAdd);
 			silver.text = "Silver: " + (ctx.g_silverBonus + ctx.g_silverBonusAdd);
-			Debug.Log("Intermission: " + result.text + ", " + kills.text + ", " + gold.text + ", " + silver.text);
+			achievments.text = "Achievements: " + (ctx.g_missionAchievments.Count > 0 ? string.Join(", ", ctx.g_missionAchievments) : "none");
+			Debug.Log("Intermission: " + result.text + ", " + kills.text + ", " + gold.text + ", " + silver.text + ", " + achievments.text);
 		}
 
 		public override void onClick(string button)

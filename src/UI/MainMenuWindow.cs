@@ -5,7 +5,8 @@ namespace UI
 {
 	/// <summary>
 	/// The main menu: three profile slots (buttons "Slot0".."Slot2"); a tap creates the slot's
-	/// profile when empty, selects it and starts loading its current level.
+	/// profile when empty, selects it, gives it the daily visit reward once a day and starts
+	/// loading its current level. "Achievements" signs in to Google Play and shows its achievements.
 	/// </summary>
 	class MainMenuWindow : WindowView
 	{
@@ -23,6 +24,11 @@ namespace UI
 
 		public override void onClick(string button)
 		{
+			if (button == "Achievements")
+			{
+				GameManager.S.OpenAndroidAchivements();
+				return;
+			}
 			int id = int.Parse(button.Substring(4));
 			ProfileManager profiles = GameManager.S.profiles;
 			if (profiles.get(id) == null)
@@ -30,6 +36,13 @@ namespace UI
 				profiles.create(id);
 			}
 			profiles.select(id);
+			Profile p = profiles.getCurrent();
+			if (p.isTodayNotVisited())
+			{
+				int gold = p.getGold(), silver = p.getSilver();
+				int day = p.doVisitToday();
+				Debug.Log("Daily visit: day " + day + ", gold +" + (p.getGold() - gold) + ", silver +" + (p.getSilver() - silver));
+			}
 			GameManager.S.switchState(GameManager.State.LoadingGame);
 		}
 	}
