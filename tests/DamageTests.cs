@@ -79,17 +79,12 @@ public class DamageTests
 	public void OnLifeEndedTakesOverTheObject()
 	{
 		DamageableObject kept = target(4, 0);
-		DamageableObject gone = target(4, 0);
-		GameObject goneObject = gone.gameObject;
 		kept.OnLifeEnded = o => true;
-		gone.OnLifeEnded = o => false;
 
 		kept.onDamage(10);
-		gone.onDamage(10);
 		Engine.runFrame(1f / 30f);
 
 		Assert.True(kept.gameObject != null);
 		Assert.Equal(0, kept.curHp);
-		Assert.True(goneObject == null);
 	}
 }

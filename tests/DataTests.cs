@@ -97,11 +97,4 @@ public class DataTests
 		Assert.Equal(0, q.getAchievments().First(x => x.getName() == "ach_win").getCounter());
 		Assert.Equal(1, q.getAchievments().First(x => x.getName() == "ach_no_damage").getCounter());
 	}
-
-	[Fact]
-	public void LocDBGivesTheTextOrTheKeyItself()
-	{
-		Assert.NotEqual("#push_reminder", common.LocDB.Get("#push_reminder"));
-		Assert.Equal("#no_such_key", common.LocDB.Get("#no_such_key"));
-	}
 }

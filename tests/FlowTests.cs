@@ -78,7 +78,7 @@ public class FlowTests
 		tap("Slot1");
 		Assert.Equal(S.LoadingGame, gm.currentStateId);
 		Assert.Same(gm.profiles.get(1), GameManager.currentProfile);
-		Assert.True(SceneManager.GetSceneByName("game").isLoaded);
+		Assert.NotNull(GameWorld.S);
 		frames(2);
 		Assert.Equal(S.Game, gm.currentStateId);
 		Assert.Equal(0, GameWorld.S.currentLevel);
@@ -112,7 +112,7 @@ public class FlowTests
 
 		frames(1);
 		Assert.Equal(S.Intermission, gm.currentStateId);
-		Assert.False(SceneManager.GetSceneByName("game").isLoaded);
+		Assert.Null(GameWorld.S);
 		Assert.Equal("Victory", text("Result"));
 		Assert.Equal("Gold: 3", text("Gold"));
 		Assert.Equal("Achievements: ach_no_damage", text("Achieved"));
@@ -186,6 +186,18 @@ public class FlowTests
 		frames(1);
 		Assert.Equal(1, gm.windowManager.count);
 		Assert.True(GameManager.currentProfile.isTutorialShown("Intermission"));
+	}
+
+	[Fact]
+	public void TheRatePromptShowsFromRateShowPeriodWinsOnAndNeverWithoutAProfile()
+	{
+		Assert.False(GameManager.IsNeedShowRate());
+		gm.profiles.create(0);
+		gm.profiles.select(0);
+		GameManager.currentProfile._winCounter = Core.GameConstants.rateShowPeriod - 1;
+		Assert.False(GameManager.IsNeedShowRate());
+		GameManager.currentProfile._winCounter++;
+		Assert.True(GameManager.IsNeedShowRate());
 	}
 
 	[Fact]

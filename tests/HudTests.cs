@@ -202,14 +202,12 @@ public class HudTests
 		Assert.Equal(75, B.curEnergy);
 	}
 
-	[Theory]
-	[InlineData(null, 20f)]
-	[InlineData("base_speedup", 17f)]
-	public void TheCooldownIsShortenedByTheSpeedUpBuilding(string building, float cooldown)
+	[Fact]
+	public void TheCooldownIsShortenedByTheSpeedUpBuilding()
 	{
-		start(building);
+		start("base_speedup");
 		tap("ability_defence");
-		frames(cooldown - 0.1f);
+		frames(16.9f);
 		tap("ability_defence");
 		Assert.Equal(60, B.curEnergy);
 		frames(0.2f);

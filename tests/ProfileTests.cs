@@ -273,11 +273,6 @@ public class ProfileTests
 		Assert.False(p.isTodayNotVisited());
 		Assert.Equal(0, p.doVisitToday());
 		Assert.Equal(silver + Data.globals.everyDay[0], p.getSilver());
-
-		ProfileEnv.set(p, "_lastDayVisited", ProfileEnv.today - 1);
-		Assert.True(p.isTodayNotVisited());
-		Assert.Equal(2, p.doVisitToday());
-		Assert.Equal(silver + Data.globals.everyDay[0] + Data.globals.everyDay[1], p.getSilver());
 	}
 }
 

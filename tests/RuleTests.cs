@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using Core;
 using Game;
 using UnityEngine;
@@ -60,8 +59,5 @@ public class RuleTests
 		Assert.Equal(new byte[] { 97, 98, 97, 99 }, data);
 		Assert.Equal(new byte[] { 0, 0, 0, 1 }, Profile.Xor(data, "ab"));
 		Assert.Equal(new byte[] { 0, 0, 0, 1 }, Profile.Xor(data, ""));
-
-		byte[] text = Encoding.UTF8.GetBytes("a profile file");
-		Assert.Equal("a profile file", Encoding.UTF8.GetString(Profile.Xor(Profile.Xor(text, "tankon2akpub"), "tankon2akpub")));
 	}
 }

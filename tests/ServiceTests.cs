@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using com.obletix;
 using Core;
 using Services;
@@ -21,6 +20,7 @@ public class ServiceTests
 	public ServiceTests()
 	{
 		Directory.CreateDirectory(_dir);
+		LocalNotifications.pending.Clear();
 		boot();
 	}
 
@@ -39,6 +39,16 @@ public class ServiceTests
 		get { return GameManager.S; }
 	}
 
+	static string log(Action a)
+	{
+		TextWriter old = Console.Out;
+		StringWriter sw = new StringWriter();
+		Console.SetOut(sw);
+		try { a(); }
+		finally { Console.SetOut(old); }
+		return sw.ToString();
+	}
+
 	static void tap(string name)
 	{
 		Vector3 p = Host.Scenes.find(name).transform.position;
@@ -49,7 +59,6 @@ public class ServiceTests
 	[Fact]
 	public void PauseSchedulesTheThreeRemindersResumeAndLaunchClearThem()
 	{
-		Assert.Empty(LocalNotifications.pending);
 		Engine.setPause(true);
 		Assert.Equal(new[] { 3, 4, 5 }, LocalNotifications.pending.ConvertAll(n => n.id));
 		foreach (LocalNotifications.Notification n in LocalNotifications.pending)
@@ -61,6 +70,8 @@ public class ServiceTests
 		Assert.Empty(LocalNotifications.pending);
 		Engine.quit();
 		Assert.Equal(3, LocalNotifications.pending.Count);
+		boot();
+		Assert.Empty(LocalNotifications.pending);
 	}
 
 	[Fact]
@@ -77,7 +88,6 @@ public class ServiceTests
 		Assert.Same(pm, gm.purchaseManager);
 		Assert.Equal(2, ok);
 		Assert.Null(err);
-		Assert.Empty(BillingStandIn.getPurchases());
 	}
 
 	[Fact]
@@ -122,13 +132,15 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void AdsAutoShowUntilRealMoneyAndPauseTheSoundWhileShown()
+	public void AfterRealMoneyIsSpentTheNextLaunchAsksForNoAdAndAShownAdPausesTheSound()
 	{
-		FieldInfo auto = typeof(AdManager).GetField("_autoShow", BindingFlags.Instance | BindingFlags.NonPublic);
-		Assert.True((bool)auto.GetValue(AdManager.S));
-		gm.profiles.create(0).realMoneySpent();
-		gm.UpdateMoneySpendStatus();
-		Assert.False((bool)auto.GetValue(AdManager.S));
+		Assert.Contains("Ads: auto show on", log(boot));
+		Profile p = gm.profiles.create(0);
+		p.realMoneySpent();
+		p.save();
+		string text = log(boot);
+		Assert.Contains("Ads: auto show off", text);
+		Assert.DoesNotContain("Ads: auto show on", text);
 		AdsStandIn.onAdShown();
 		Assert.True(SoundManager.instance.audioPaused);
 		AdsStandIn.onAdClosed();

@@ -33,8 +33,6 @@ namespace GameData
 	public enum LayerType
 	{
 		None,
-		Ground,
-		Air,
 	}
 
 	/// <summary>

@@ -74,7 +74,6 @@ namespace GameData
 		public float acceleration;
 		public float turnSpeed;
 		public bool isBoss;
-		public LayerType layer = LayerType.Ground;
 		public ResistData[] resistance = new ResistData[0];
 	}
 

@@ -6,7 +6,7 @@ using ttCore;
 /// A bullet in flight (pooled as "bullet/" + name): flies straight at its speed and hits the
 /// first visible IDamageable of the other side along its way, or is freed outside the world.
 /// </summary>
-class BulletBase : MonoBehaviour, IPoolObject
+class BulletBase : MonoBehaviour
 {
 	public float radius = 0.3f;
 
@@ -30,15 +30,6 @@ class BulletBase : MonoBehaviour, IPoolObject
 		_hitFx = hitFx;
 		_hitScale = hitScale;
 		gameObject.SetActive(true);
-	}
-
-	public void onBeforeLock()
-	{
-	}
-
-	public void onBeforeUnlock()
-	{
-		gameObject.SetActive(false);
 	}
 
 	void Update()

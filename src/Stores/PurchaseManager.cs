@@ -42,7 +42,7 @@ namespace Stores
 				return;
 			_waiting = false;
 			_isInit = true;
-			Debug.Log("Store: ready, " + BillingStandIn.getPurchases().Length + " purchases");
+			Debug.Log("Store: ready");
 			if (_onSuccess != null)
 				_onSuccess();
 		}

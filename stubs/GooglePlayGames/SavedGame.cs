@@ -3,7 +3,6 @@
 // bytes and closes it (open again to write or read again); read returns the file's bytes, empty for a new save.
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using GooglePlayGames.BasicApi;
 
@@ -77,12 +76,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 		{
-			// Names as the service allows them: letters, digits and "-._~", up to 100 characters.
-			if (filename == null || !Regex.IsMatch(filename, "^[A-Za-z0-9._~-]{1,100}$"))
-			{
-				callback(SavedGameRequestStatus.BadInputError, null);
-				return;
-			}
 			var game = new FileSavedGame();
 			game.Filename = filename;
 			game.IsOpen = true;

@@ -22,11 +22,5 @@ namespace Services
 				onInitialized();
 			}
 		}
-
-		// The products the account owns: none.
-		public static string[] getPurchases()
-		{
-			return new string[0];
-		}
 	}
 }

@@ -1,36 +1,13 @@
-// Stand-in for Swift Shadows (blob-shadow plug-in): a shadow registers with the shadow manager's list while enabled;
-// UnregisterShadow takes it out, so it is no longer drawn.
-using System;
-using System.Collections.Generic;
+// Stand-in for Swift Shadows (blob-shadow plug-in): nothing is drawn here, so a shadow has nothing to take out of the
+// drawing when it is unregistered.
 using UnityEngine;
 
 namespace LostPolygon.SwiftShadows
 {
 	public class SwiftShadow : MonoBehaviour
 	{
-		public static readonly List<SwiftShadow> registered = new List<SwiftShadow>();
-
-		void OnEnable()
-		{
-			if (!registered.Contains(this))
-			{
-				registered.Add(this);
-			}
-		}
-
-		void OnDisable()
-		{
-			UnregisterShadow();
-		}
-
-		void OnDestroy()
-		{
-			UnregisterShadow();
-		}
-
 		public void UnregisterShadow()
 		{
-			registered.Remove(this);
 		}
 	}
 }

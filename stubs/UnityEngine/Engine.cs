@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static void runFrame(float dt)
 		{
 			Time.deltaTime = dt * Time.timeScale;
-			Time.time += Time.deltaTime;
 			Input._beginFrame();
 			foreach (MonoBehaviour b in _behaviours.ToArray())
 			{
@@ -64,7 +63,6 @@ namespace UnityEngine
 			SceneManager._clear();
 			ParticleSystem._playing.Clear();
 			Analytics.Analytics.events.Clear();
-			Time.time = 0f;
 			Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Input._clear();

@@ -38,11 +38,6 @@ namespace UnityEngine
 			get { return _transform; }
 		}
 
-		public bool activeSelf
-		{
-			get { return _activeSelf; }
-		}
-
 		internal bool _activeChain
 		{
 			get { return _activeSelf && (_transform._parent == null || _transform._parent._go._activeChain); }
@@ -201,7 +196,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = false;
 			if (activeInHierarchy)
 			{
 				foreach (Component c in _components.ToArray())
@@ -209,13 +203,9 @@ namespace UnityEngine
 					MonoBehaviour b = c as MonoBehaviour;
 					if (b != null && b)
 					{
-						received |= Engine._send(b, methodName, value, true);
+						Engine._send(b, methodName, value, true);
 					}
 				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 			}
 		}
 	}

@@ -160,30 +160,6 @@ namespace UnityEngine
 			return q;
 		}
 
-		/// <summary>Degrees in [0, 360), Unity's z-x-y decomposition.</summary>
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m02 = 2f * (x * z + w * y), m12 = 2f * (y * z - w * x), m22 = 1f - 2f * (x * x + y * y);
-				float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
-				float m00 = 1f - 2f * (y * y + z * z), m20 = 2f * (x * z - w * y);
-				float sx = Mathf.Clamp(-m12, -1f, 1f);
-				float ex = (float)Math.Asin(sx), ey, ez;
-				if (Math.Abs(sx) < 0.99999f)
-				{
-					ey = (float)Math.Atan2(m02, m22);
-					ez = (float)Math.Atan2(m10, m11);
-				}
-				else
-				{
-					ey = (float)Math.Atan2(-m20, m00);
-					ez = 0f;
-				}
-				return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360f), Mathf.Repeat(ey * Mathf.Rad2Deg, 360f), Mathf.Repeat(ez * Mathf.Rad2Deg, 360f));
-			}
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -304,7 +280,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 
 		internal static string _f(float v) { return v.ToString("F2", CultureInfo.InvariantCulture); }
 
@@ -319,8 +294,6 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
 
 		public static float SmoothStep(float from, float to, float t)
 		{

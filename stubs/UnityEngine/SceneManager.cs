@@ -18,22 +18,9 @@ namespace UnityEngine.SceneManagement
 		Additive = 1
 	}
 
-	public struct Scene
-	{
-		readonly string _name;
-
-		internal Scene(string name)
-		{
-			_name = name;
-		}
-
-		public bool isLoaded { get { return _name != null && SceneManager._loaded.Contains(_name); } }
-	}
-
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
-		internal static readonly List<string> _loaded = new List<string>();
 
 		/// <summary>Stand-in: build() creates the scene's objects when it is loaded.</summary>
 		public static void registerScene(string name, Action build)
@@ -64,14 +51,9 @@ namespace UnityEngine.SceneManagement
 						Engine._destroyNow(go);
 					}
 				}
-				_loaded.Clear();
 			}
 			string before = Engine._loadingScene;
 			Engine._loadingScene = sceneName;
-			if (!_loaded.Contains(sceneName))
-			{
-				_loaded.Add(sceneName);
-			}
 			try
 			{
 				build();
@@ -92,19 +74,12 @@ namespace UnityEngine.SceneManagement
 					Engine._destroyNow(go);
 				}
 			}
-			_loaded.Remove(sceneName);
 			return new AsyncOperation();
-		}
-
-		public static Scene GetSceneByName(string name)
-		{
-			return new Scene(name);
 		}
 
 		internal static void _clear()
 		{
 			_builders.Clear();
-			_loaded.Clear();
 		}
 	}
 }
