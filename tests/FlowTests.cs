@@ -38,7 +38,10 @@ public class FlowTests
 		return Host.Scenes.find(name);
 	}
 
-	static void tap(string name)
+	/// <summary>
+	/// A finger down and up on the centre of the named widget, as the host's "tap NAME".
+	/// </summary>
+	internal static void tap(string name)
 	{
 		Vector3 p = find(name).transform.position;
 		UICamera.touchDown(0, new Vector2(p.x, p.y));

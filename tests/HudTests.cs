@@ -8,6 +8,7 @@ using ttCore;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static FlowTests;
 
 /// <summary>
 /// Issue 5: the HUD's buttons in the host's game scene, tapped and dragged through UICamera, on a
@@ -60,12 +61,6 @@ public class HudTests
 	static Vector2 screen(float x, float z)
 	{
 		return new Vector2(640f + x * 720f / 68f, 360f + z * 720f / 68f);
-	}
-
-	static void tap(string name)
-	{
-		UICamera.touchDown(0, pos(name));
-		UICamera.touchUp(0, pos(name));
 	}
 
 	static float stun(Enemy e)

@@ -248,9 +248,7 @@ public class PlayTests
 		frames(0.1f);
 		Assert.Null(W);
 		Assert.Equal(GameManager.State.MainMenu, GameManager.S.currentStateId);
-		var p = Host.Scenes.find("Slot0").transform.position;
-		UICamera.touchDown(0, new Vector2(p.x, p.y));
-		UICamera.touchUp(0, new Vector2(p.x, p.y));
+		FlowTests.tap("Slot0");
 		frames(0.1f);
 		Assert.Equal(GameManager.State.Game, GameManager.S.currentStateId);
 		W.instantLose();

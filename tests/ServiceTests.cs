@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static FlowTests;
 
 /// <summary>
 /// Issue 7's jobs: reminders, achievements, store, cloud saves, ads and analytics, through the boot scene.
@@ -47,13 +48,6 @@ public class ServiceTests
 		try { a(); }
 		finally { Console.SetOut(old); }
 		return sw.ToString();
-	}
-
-	static void tap(string name)
-	{
-		Vector3 p = Host.Scenes.find(name).transform.position;
-		UICamera.touchDown(0, new Vector2(p.x, p.y));
-		UICamera.touchUp(0, new Vector2(p.x, p.y));
 	}
 
 	[Fact]

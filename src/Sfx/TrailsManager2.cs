@@ -12,7 +12,7 @@ namespace Sfx.Landscape
 	{
 		public static TrailsManager2 S = null;
 
-		Dictionary<TrailRef, TrailData> _trails = new Dictionary<TrailRef, TrailData>();
+		HashSet<TrailRef> _trails = new HashSet<TrailRef>();
 
 		void Awake()
 		{
@@ -26,10 +26,7 @@ namespace Sfx.Landscape
 
 		public void AddTrail(TrailRef trailRef)
 		{
-			if (!_trails.ContainsKey(trailRef))
-			{
-				_trails[trailRef] = new TrailData();
-			}
+			_trails.Add(trailRef);
 		}
 
 		public void ReleaseTrail(TrailRef trailRef)
@@ -46,7 +43,7 @@ namespace Sfx.Landscape
 	}
 
 	/// <summary>
-	/// One trail drawn by TrailsManager2.
+	/// One trail (Enemy keeps one beside each TrailRef).
 	/// </summary>
 	class TrailData
 	{
