@@ -422,7 +422,8 @@ public class Enemy : MonoBehaviour, IAIObject, IBarItem, IPoolObject
 		{
 			for (int i = _turrets.Count, j = 0; j < i; j++)
 			{
-				_turrets[j].kill();
+				if (_turrets[j] != null)
+					_turrets[j].kill();
 			}
 		}
 		_turrets.Clear();

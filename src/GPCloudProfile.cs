@@ -124,6 +124,8 @@ public class GPCloudProfile
           {
               Debug.Log(string.Format("CLOUD: write profile: '{0}' result: {1}", profileName, status.ToString()));
               resultCallback(status == SavedGameRequestStatus.Success);
+              // A commit closes the game, so it is opened and read again once the commit is done.
+              OpenAndLoadFromCloud();
           };
 
         // The description records the local save time.
@@ -134,8 +136,6 @@ public class GPCloudProfile
 
         ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         savedGameClient.CommitUpdate(currentGame, updatedMetadata, profileData, writeCallback);
-
-        OpenAndLoadFromCloud();
     }
 
     void ReadFromCloud(Action<byte[]> onReadedProfile)

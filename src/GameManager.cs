@@ -218,7 +218,7 @@ internal class GameManager : MonoBehaviour
             NotificationManager.scheduleNotification(
                 2 + i,
                 LocDB.Get("#push_message_title"),
-                LocDB.Get(body),
+                body,
                 (int)(date - DateTime.Now).TotalSeconds,
                 NotificationManager.RepeatUnit.Week
             );
@@ -371,7 +371,7 @@ internal class GameManager : MonoBehaviour
 		float scaleX 	= Screen.width / width;
 		float scaleY 	= Screen.height / height;
 
-		if( scaleX < 1.0f && height < 1.0f)
+		if( scaleX < 1.0f && scaleY < 1.0f)
 			return 1.0f;
 
 		float scale 	= Mathf.Max(scaleX, scaleY);

@@ -130,10 +130,14 @@ internal class PlayerBase : MonoBehaviour
             int hpLeft = maxHP;
             for (int i = 0, l = _aliveBuildings.Count; i < l; i++)
             {
+                // Each building keeps the damage it has taken, with at least 1 HP left.
+                var bhp = _aliveBuildings[i].damageable;
+                int bDamage = bhp.maxHp - bhp.curHp;
                 _aliveBuildings[i].init(Math.Min(baseBuildingHP, hpLeft), 0, this);
+                bhp.healHp(-Math.Min(bDamage, bhp.maxHp - 1));
                 hpLeft -= baseBuildingHP;
             }
-            baseShield.setVisible(false);
+            baseShield.setVisible(isInvulnerable());
         }
 
         _hpRestoreAmount = m.baseHpRestoreAmount;

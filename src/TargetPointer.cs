@@ -112,7 +112,7 @@ class TargetPointer : MonoBehaviour, IPoolObject
 
 		var ho = UICamera.hoveredObject;
 		// Releasing over an NGUI widget cancels the ability.
-		if (ho.GetComponent<UIWidget> () == null)
+		if (ho == null || ho.GetComponent<UIWidget> () == null)
 			_applyAtPos ();
 
 		// Goes back to its pool if it came from one, otherwise it is destroyed.

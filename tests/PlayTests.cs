@@ -141,6 +141,11 @@ public class PlayTests
 		frames(10.5f);
 		Assert.Equal(235, PlayerBase.S.curHP);
 		Assert.Equal(building.damageable.maxHp - 15, building.damageable.curHp);
+
+		// The HP generator's bonus goes with it, and the buildings keep their damage.
+		PlayerBase.S.aliveBuildings.Single(x => x.transform.parent.name == "base_default").damageable.onDamage(-1);
+		Assert.Equal(200, PlayerBase.S.maxHP);
+		Assert.Equal(building.damageable.maxHp - 15, building.damageable.curHp);
 	}
 
 	[Fact]
@@ -207,6 +212,12 @@ public class PlayTests
 		Assert.False(spawn("e_boss", 55f, 10f).applySlow(5f, 2f));
 		walker.damageable.onDamage(-1);
 		Assert.Same(walker, spawn("e_walker", 55f, 0f));
+
+		// A weapon with no refPoint has no turret to give back.
+		Data.get<EnemyData>("e_tank", DataType.Enemy).weapons[0].refPoint = "";
+		var tank = spawn("e_tank", 55f, 10f);
+		tank.damageable.onDamage(-1);
+		Assert.False(tank.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

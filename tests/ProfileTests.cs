@@ -104,7 +104,10 @@ public class ProfileTests
 		_pm.unselect();
 		Assert.Null(_pm.getCurrent());
 
+		_pm.select(1);
 		_pm.delete(1);
+		Assert.Null(_pm.getCurrent());
+		_pm.saveCurrent();
 		Assert.False(_pm.exists(1));
 		Assert.False(File.Exists(file(1)));
 		var pm = new ProfileManager();
@@ -190,6 +193,7 @@ public class ProfileTests
 		Assert.Equal(0, p.getUpgradeLevel("upg_b_speedup"));
 		Assert.True(p.itemIsUnlocked(data<AbilityData>("ability_aoe", DataType.Ability)));
 		Assert.False(p.itemIsUnlocked(data<AbilityData>("ability_stun", DataType.Ability)));
+		Assert.False(p.itemIsUnlocked(data<EnemyData>("e_scout", DataType.Enemy)));
 
 		var calls = 0;
 		GlobalCtx.S.onMoneyChanged += () => calls++;

@@ -975,7 +975,7 @@ namespace Core
         public bool itemIsUnlocked(NamedData item)
         {
             var uData = getUpgradeDataFor(item);
-            return getUpgradeLevel(uData) > 0;
+            return uData != null && getUpgradeLevel(uData) > 0;
         }
 
         public UpgradeData getUpgradeDataFor(NamedData item)

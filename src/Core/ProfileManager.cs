@@ -260,6 +260,10 @@ namespace Core
 		{
 			if (_profiles[id] != null)
 			{
+				if (_current == _profiles[id])
+				{
+					unselect();
+				}
 				_profiles[id] = null;
 				string profileFileName = Profile.makeFileName(id);
 				Debug.Log("Profile #" + id + ": DELETING");

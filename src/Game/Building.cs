@@ -146,8 +146,10 @@ namespace Game
 		protected override void _onBeforeKill()
 		{
 			var m = GameWorld.S.modifiers;
+			m.baseHpAdd = 0;
 			m.baseHpRestoreSpeed = 0;
 			m.baseHpRestoreAmount = 0;
+			m.doBaseHpChanged(false);
 		}
 	}
 
