@@ -53,10 +53,10 @@ class BaseBuilding : MonoBehaviour, IBarItem
 		// The logic undoes its modifiers before the base hears of the loss.
 		if (_building != null)
 			_building.onBeforeKill ();
-		// A building without logic is only deactivated, and the base is told so through bReload.
+		// A building without logic is only deactivated, and the base is told so through canResurrect.
 		// One with logic is destroyed.
-		var bReload = _building == null;
-		playerBase.onBuildingDead (this, bReload);
+		var canResurrect = _building == null;
+		playerBase.onBuildingDead (this, canResurrect);
 		if (explosionPrefab != null)
 		{
 			_damageable.spawnExplosion (explosionPrefab, explosionScale);
@@ -66,7 +66,7 @@ class BaseBuilding : MonoBehaviour, IBarItem
 			explosionCraterPrefab.spawnCrater (transform.position, explosionCraterScale);
 		}
 		BarManager.S.removeHpBar (this);
-		if (!bReload)
+		if (!canResurrect)
 			Destroy (gameObject);
 		else
 		{

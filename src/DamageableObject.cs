@@ -69,10 +69,10 @@ public class DamageableObject : MonoBehaviour, IDamageable
 		if (weaponType != GameData.DamageType.Physical)
 		{
 			// resistance, enemy only
-			var original = GetComponent<Enemy>();
-			if (original != null)
+			var enemy = GetComponent<Enemy>();
+			if (enemy != null)
 			{
-				GameData.EnemyData ed = original.data;
+				GameData.EnemyData ed = enemy.data;
 				int nres = ed.resistance.Length;
 				for (int i = 0; i < nres; i++)
 				{

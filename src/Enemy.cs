@@ -16,7 +16,7 @@ public class Enemy : MonoBehaviour, IAIObject, IBarItem, IPoolObject
 	public float explosionCraterScale = 5;
 
 	public bool builtinTurret;
-	private Quaternion _cursor;
+	private Quaternion _moveRotation;
 
 	private GameData.EnemyData _data;
 	private WeaponRef[] _refPoints;
@@ -297,8 +297,8 @@ public class Enemy : MonoBehaviour, IAIObject, IBarItem, IPoolObject
 			}
 			Vector3 pos = transform.localPosition;
 			// Built-in turret enemies keep the transform rotation for their weapon and move along
-			// _cursor instead.
-			pos += (builtinTurret ? _cursor*Vector3.right : transform.right)*speed*dt;
+			// _moveRotation instead.
+			pos += (builtinTurret ? _moveRotation*Vector3.right : transform.right)*speed*dt;
 
 			// check for border
 			Bounds b = GameWorld.S.activeSize;
@@ -453,7 +453,7 @@ public class Enemy : MonoBehaviour, IAIObject, IBarItem, IPoolObject
 	{
 		if (builtinTurret)
 		{
-			_cursor = Quaternion.AngleAxis(_angle.getDeg(), Vector3.up);
+			_moveRotation = Quaternion.AngleAxis(_angle.getDeg(), Vector3.up);
 		}
 		else
 		{
@@ -514,8 +514,8 @@ public class Enemy : MonoBehaviour, IAIObject, IBarItem, IPoolObject
 
 	public bool isTargeting()
 	{
-		int lwnum = _weapons.Length;
-		for (int i = 0; i < lwnum; i++)
+		int wnum = _weapons.Length;
+		for (int i = 0; i < wnum; i++)
 		{
 			if (_weapons[i].isRotating())
 			{

@@ -129,7 +129,7 @@ internal class GameManager : MonoBehaviour
 
 	void Start()
 	{
-        Screen.sleepTimeout = (int)UnityEngine.SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
         _notificationsSent = false;
 
         NotificationManager.start();

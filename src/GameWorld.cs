@@ -251,10 +251,10 @@ class GameWorld : MonoBehaviour
         }
 
 
-        GameObject bulletsPool = new GameObject();
-        bulletsPool.name = "ObjectPool";
-        ttExtensions.addChildResetPRS(gameObject, bulletsPool);
-        pool = new MultiObjectPool(bulletsPool, 0, null);
+        GameObject poolObj = new GameObject();
+        poolObj.name = "ObjectPool";
+        ttExtensions.addChildResetPRS(gameObject, poolObj);
+        pool = new MultiObjectPool(poolObj, 0, null);
         GlobalPrefabs.S.cacheObjects(pool);
 
         GameObject sfxPoolObj = new GameObject();
@@ -499,7 +499,7 @@ class GameWorld : MonoBehaviour
         // requested, 10 are reserved and a warning is logged.
         int currentBulletCount = pool.Root.GetComponentsInChildren<BulletBase>(true).Count();
 
-        var maxBullets = 60;
+        var maxBullets = GameConstants.maxBullets;
 
         if (currentBulletCount + count > maxBullets)
         {
@@ -620,7 +620,7 @@ class GameWorld : MonoBehaviour
         }
 
         if (autoSound)
-            SoundDB.sound.getSound(prefab.name.ToString()).Play();
+            SoundDB.sound.getSound(prefab.name).Play();
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ class PlayerControl : MonoBehaviour
 		var profile = GameManager.currentProfile;
 
 		_shield = GetComponentInChildren<TurretShield> ();
-		_shield.init (GameData.Data.@get<GameData.TurretShieldData> ("turret_shield", GameData.DataType.Base));
+		_shield.init (GameData.Data.get<GameData.TurretShieldData> ("turret_shield", GameData.DataType.Base));
 
 		var container = GetComponentInChildren<ttGizmoView> ();
 
@@ -70,18 +70,18 @@ class PlayerControl : MonoBehaviour
 	}
 	public void setCurrentTurret (int index)
 	{
-		var olt = _currentTurrent;
+		var oldTurret = _currentTurrent;
 
 		_currentTurrent = _turrets [index];
 
 		_currentTurrentId = index;
-		if (olt != null)
+		if (oldTurret != null)
 		{
 			// The new turret takes over the old one's rotation so the aim does not jump on a
 			// switch.
 			if (_currentTurrent != null)
-				_currentTurrent.view.transform.localRotation = olt.view.transform.localRotation;
-			olt.view.gameObject.SetActive (false);
+				_currentTurrent.view.transform.localRotation = oldTurret.view.transform.localRotation;
+			oldTurret.view.gameObject.SetActive (false);
 		}
 		if (_currentTurrent != null)
 		{
@@ -89,8 +89,8 @@ class PlayerControl : MonoBehaviour
 			Debug.Log ("turret selected: " + _currentTurrent.weapon.GetType().Name);
 		}
 		// The switch event fires only between two turrets, never on the first selection.
-		if (olt != null && _currentTurrent != null)
-			GameWorld.S.doOnWeaponSwitch (olt.weapon, _currentTurrent.weapon);
+		if (oldTurret != null && _currentTurrent != null)
+			GameWorld.S.doOnWeaponSwitch (oldTurret.weapon, _currentTurrent.weapon);
 	}
 	public void setNextTurret ()
 	{

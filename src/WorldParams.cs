@@ -17,9 +17,9 @@ class WorldParams : MonoBehaviour
 	public float		clampPlayerZ (float z)
 	{
 		// From and To may come in either order. With from 50 and to -50, z 80 clamps to 50.
-		float mz = Mathf.Min (playerPositionFromZ, playerPositionToZ);
-		float Mz = Mathf.Max (playerPositionFromZ, playerPositionToZ);
-		return Mathf.Max (mz, Mathf.Min (z,Mz));
+		float minZ = Mathf.Min (playerPositionFromZ, playerPositionToZ);
+		float maxZ = Mathf.Max (playerPositionFromZ, playerPositionToZ);
+		return Mathf.Max (minZ, Mathf.Min (z,maxZ));
 	}
 	public float		startingPlayerZ
 	{

@@ -17,7 +17,7 @@ namespace Core
         /// Key for Xor on every profile file. Files written with one key cannot be read back with
         /// another.
         /// </summary>
-        private const string strk = "tankon2akpub";
+        private const string xorKey = "tankon2akpub";
 
         private int _id;
         private int _gold;
@@ -28,8 +28,8 @@ namespace Core
         private bool _visitedRate;
         private bool _realMoneySpent;
 
-        private string[] _usedWeapons = new string[2];
-        private string[] _usedBuildings = new string[3];
+        private string[] _usedWeapons = new string[GameConstants.maxWeaponSlots];
+        private string[] _usedBuildings = new string[GameConstants.maxBuildingSlots];
         private string[] _shownTutorial = new string[]{ };
 
         private ProfileUpgrade[] _upgrades;
@@ -272,7 +272,7 @@ namespace Core
         public static MemoryStream UnpackToMemoryStream(byte[] buffer)
         {
             // The buffer passed in is XORed in place and left scrambled in the caller's hands.
-            buffer = Xor(buffer, strk);
+            buffer = Xor(buffer, xorKey);
             buffer = CLZF2.Decompress(buffer);
 
             return new MemoryStream(buffer);
@@ -291,7 +291,7 @@ namespace Core
                 // Compress first, then XOR. UnpackToMemoryStream undoes these steps in reverse
                 // order, so swapping them here makes saved files unreadable.
                 arr = CLZF2.Compress(arr);
-                arr = Xor(arr, strk);
+                arr = Xor(arr, xorKey);
 
                 return arr;
             }
@@ -710,24 +710,24 @@ namespace Core
 			// Every achievement in the game data ends up with a profile entry. Entries already
 			// restored are kept as they are.
 			var allAchivs = GameData.Data.get<AchievmentData>(DataType.Achievment);
-            foreach (var pData in allAchivs)
+            foreach (var achData in allAchivs)
             {
-                var isNeeded = false;
+                var exists = false;
                 foreach (var profileAch in needAchiv)
                 {
-                    if(profileAch.getData().Equals(pData))
+                    if(profileAch.getData().Equals(achData))
                     {
-                        isNeeded = true;
+                        exists = true;
                         break;
                     }
                 }
 
-                if (!isNeeded)
+                if (!exists)
                 {
-                    Debug.Log("Creating new achievment (" + pData.name + ")");
+                    Debug.Log("Creating new achievment (" + achData.name + ")");
 
                     var nAch = new ProfileAchievment();
-                    nAch.create(pData);
+                    nAch.create(achData);
                     needAchiv.Add(nAch);
                 }
             }
@@ -807,19 +807,19 @@ namespace Core
             // For a new game these defaults overwrite whatever the doUpgrade calls above placed in
             // empty slots. On load they are rebuilt only when the saved slot count is not 2
             // weapons and 3 buildings.
-            if (newGame || _usedWeapons.Length != 2)
+            if (newGame || _usedWeapons.Length != GameConstants.maxWeaponSlots)
             {
-                _usedWeapons = new string[2];
+                _usedWeapons = new string[GameConstants.maxWeaponSlots];
                 _usedWeapons[0] = "t_minigun";
                 _usedWeapons[1] = "t_cannon";
             }
 
-            if (newGame || _usedBuildings.Length != 3)
+            if (newGame || _usedBuildings.Length != GameConstants.maxBuildingSlots)
             {
-                _usedBuildings = new string[3];
+                _usedBuildings = new string[GameConstants.maxBuildingSlots];
                 _usedBuildings[0] = "base_turret_minigun";
                 _usedBuildings[1] = "base_shield_gen";
-                for (var i = 2; i < 3; i++)
+                for (var i = 2; i < GameConstants.maxBuildingSlots; i++)
                     _usedBuildings[i] = "base_default";
             }
         }
@@ -944,7 +944,7 @@ namespace Core
                 }
             }
 
-            return res.ToArray();
+            return res;
         }
 
         public UpgradeData[] getCurrentBuildings()

@@ -47,8 +47,8 @@ namespace Game
 				int gz = gridIndex / gw + 1;
 
 				// Jitter of up to 10% of the smaller cell side.
-				Vector2 trash = Random.insideUnitCircle * Mathf.Min(cellW, cellH) * 0.1f;
-				var pos = stepOff + new Vector3 (gx * cellW + trash.x, 0, gz * cellH + trash.y);
+				Vector2 jitter = Random.insideUnitCircle * Mathf.Min(cellW, cellH) * 0.1f;
+				var pos = stepOff + new Vector3 (gx * cellW + jitter.x, 0, gz * cellH + jitter.y);
 
 				grid [gridIndex] = MineGrid.Mine;
 				GameWorld.S.mineGridEmptyCount--;

@@ -21,17 +21,17 @@ namespace Game
 			return (T)_data;
 		}
 		// this data changed by lab
-		GameData.Upgrades.UpgradedData		_gameData = null;
+		GameData.Upgrades.UpgradedData		_upgradedData = null;
 		public GameData.Upgrades.UpgradedData	getUpgradedData ()
 		{
-			return _gameData;
+			return _upgradedData;
 		}
 
 		void init (BaseBuilding view, BuildingData data, GameData.Upgrades.UpgradedData changedData)
 		{
 			_view = view;
 			_data = data;
-			_gameData = changedData;
+			_upgradedData = changedData;
 			_onInit ();
 		}
 		public void update (float dt)

@@ -17,7 +17,7 @@ static class ttExtensions
 			Debug.LogWarning("createInstance: no prefab at '" + resourcePath + "'");
 			return null;
 		}
-		return UnityEngine.Object.Instantiate(prefab) as GameObject;
+		return UnityEngine.Object.Instantiate(prefab);
 	}
 
 	public static float randomFloat(float min, float max)
@@ -33,8 +33,8 @@ static class ttExtensions
 		var t = child.transform;
 		t.SetParent(parent.transform, false);
 		t.localPosition = Vector3.zero;
-		t.localRotation = Quaternion.AngleAxis(0f, Vector3.up);
-		t.localScale = new Vector3(1f, 1f, 1f);
+		t.localRotation = Quaternion.identity;
+		t.localScale = Vector3.one;
 	}
 
 	public static void addChildResetPRS(this Transform parent, GameObject child)

@@ -26,7 +26,7 @@ namespace UI
 				{
 					continue;
 				}
-				var go = Instantiate(abilityButton.gameObject, abilityButton.transform.parent) as GameObject;
+				var go = Instantiate(abilityButton.gameObject, abilityButton.transform.parent);
 				go.name = a.name;
 				go.transform.localPosition = abilityButton.transform.localPosition + new Vector3(abilityStep * n++, 0f, 0f);
 				go.GetComponent<AbilityButton>().init(a, p.getUpgradedData(a));

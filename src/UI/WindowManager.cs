@@ -35,7 +35,7 @@ namespace UI
 			Debug.Log("WindowManager: open " + window);
 			var prefab = Resources.Load("ui/" + window) as GameObject;
 			var root = UnityEngine.Object.FindObjectOfType<UICamera>();
-			var go = UnityEngine.Object.Instantiate(prefab, root != null ? root.transform : null) as GameObject;
+			var go = UnityEngine.Object.Instantiate(prefab, root != null ? root.transform : null);
 			go.name = window.ToString();
 			// Each window's widgets lie above every widget of the windows below, so touches reach only the top one.
 			foreach (var w in go.GetComponentsInChildren<UIWidget>())

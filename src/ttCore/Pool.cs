@@ -114,7 +114,7 @@ namespace ttCore
 
 		GameObject _create(GameObject prefab)
 		{
-			var go = UnityEngine.Object.Instantiate(prefab, _root.transform) as GameObject;
+			var go = UnityEngine.Object.Instantiate(prefab, _root.transform);
 			var tag = go.AddComponent<PoolTag>();
 			tag.pool = this;
 			tag.prefab = prefab;
