@@ -45,7 +45,7 @@ public class DamageTests
 		Assert.Equal(5, d.onDamage(12));
 		Assert.Equal(0, d.curHp);
 		Assert.Equal(9, d.onDamage(9));
-		Engine.runFrame(1f / 30f);
+		Engine.runFrame(Host.Program.step);
 		Assert.True(go == null);
 	}
 
@@ -82,7 +82,7 @@ public class DamageTests
 		kept.OnLifeEnded = o => true;
 
 		kept.onDamage(10);
-		Engine.runFrame(1f / 30f);
+		Engine.runFrame(Host.Program.step);
 
 		Assert.True(kept.gameObject != null);
 		Assert.Equal(0, kept.curHp);

@@ -7,7 +7,7 @@ using GameData.Upgrades;
 using Xunit;
 
 /// <summary>
-/// The rules under issue 3's jobs: the data file, upgrade requirements, the visit streak and
+/// The rules under the profile's jobs: the data file, upgrade requirements, the visit streak and
 /// achievements whose data is gone.
 /// </summary>
 [Collection("engine")]

@@ -4,10 +4,10 @@ using Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using S = GameManager.State;
+using State = GameManager.State;
 
 /// <summary>
-/// Issue 6's jobs through the host's boot scene, GameManager and the states: taps go through UICamera.
+/// The game's flow through the host's boot scene, GameManager and the states: taps go through UICamera.
 /// </summary>
 [Collection("engine")]
 public class FlowTests
@@ -30,7 +30,7 @@ public class FlowTests
 	static void frames(int n)
 	{
 		for (int i = 0; i < n; i++)
-			Engine.runFrame(1f / 30f);
+			Engine.runFrame(Host.Program.step);
 	}
 
 	static GameObject find(string name)
@@ -64,13 +64,13 @@ public class FlowTests
 	{
 		tap("Slot" + slot);
 		frames(2);
-		Assert.Equal(S.Game, gm.currentStateId);
+		Assert.Equal(State.Game, gm.currentStateId);
 	}
 
 	[Fact]
 	public void BootGoesThroughInitToTheMainMenuWithThreeEmptySlots()
 	{
-		Assert.Equal(S.MainMenu, gm.currentStateId);
+		Assert.Equal(State.MainMenu, gm.currentStateId);
 		Assert.Equal(1, gm.windowManager.count);
 		Assert.Equal("Slot 3: new game", find("Slot2").GetComponentInChildren<UILabel>().text);
 	}
@@ -79,11 +79,11 @@ public class FlowTests
 	public void TappingAnEmptySlotCreatesAndSelectsItAndLoadsItsLevel()
 	{
 		tap("Slot1");
-		Assert.Equal(S.LoadingGame, gm.currentStateId);
+		Assert.Equal(State.LoadingGame, gm.currentStateId);
 		Assert.Same(gm.profiles.get(1), GameManager.currentProfile);
 		Assert.NotNull(GameWorld.S);
 		frames(2);
-		Assert.Equal(S.Game, gm.currentStateId);
+		Assert.Equal(State.Game, gm.currentStateId);
 		Assert.Equal(0, GameWorld.S.currentLevel);
 		Assert.Null(find("Slot1"));
 		// The daily visit: day 1 of a new profile.
@@ -114,7 +114,7 @@ public class FlowTests
 		Assert.Null(saved.get(0).checkAchievments());
 
 		frames(1);
-		Assert.Equal(S.Intermission, gm.currentStateId);
+		Assert.Equal(State.Intermission, gm.currentStateId);
 		Assert.Null(GameWorld.S);
 		Assert.Equal("Victory", text("Result"));
 		Assert.Equal("Gold: 3", text("Gold"));
@@ -122,7 +122,7 @@ public class FlowTests
 		tap("Close");
 		tap("Continue");
 		tap("Close");
-		Assert.Equal(S.MainMenu, gm.currentStateId);
+		Assert.Equal(State.MainMenu, gm.currentStateId);
 		play(0);
 		Assert.Equal(1, GameWorld.S.currentLevel);
 	}
@@ -142,18 +142,18 @@ public class FlowTests
 		play(0);
 		int level = GameManager.currentProfile.getCurrentLevel();
 		back();
-		Assert.Equal(S.Game, gm.currentStateId); // that closed the HUD's tutorial
+		Assert.Equal(State.Game, gm.currentStateId); // that closed the HUD's tutorial
 		back();
 		frames(1);
-		Assert.Equal(S.Intermission, gm.currentStateId);
+		Assert.Equal(State.Intermission, gm.currentStateId);
 		Assert.Equal("Defeat", text("Result"));
 		Assert.Equal(level, GameManager.currentProfile.getCurrentLevel());
 		Assert.Equal(0, GameManager.currentProfile._winCounter);
 		back();
-		Assert.Equal(S.Intermission, gm.currentStateId);
+		Assert.Equal(State.Intermission, gm.currentStateId);
 		Assert.Equal(1, gm.windowManager.count);
 		back();
-		Assert.Equal(S.MainMenu, gm.currentStateId);
+		Assert.Equal(State.MainMenu, gm.currentStateId);
 	}
 
 	[Fact]
@@ -162,7 +162,7 @@ public class FlowTests
 		play(0);
 		back();
 		frames(1);
-		gm.switchState(S.MainMenu);
+		gm.switchState(State.MainMenu);
 		Assert.Equal(2, gm.windowManager.count);
 		back();
 		Assert.Equal(1, gm.windowManager.count);
@@ -183,7 +183,7 @@ public class FlowTests
 		tap("Close");
 		Assert.Equal(1, gm.windowManager.count);
 		Assert.NotNull(find("Continue"));
-		gm.switchState(S.LoadingGame);
+		gm.switchState(State.LoadingGame);
 		frames(2);
 		GameWorld.S.instantLose();
 		frames(1);
@@ -207,7 +207,7 @@ public class FlowTests
 	public void ASwitchToTheActiveStateDoesNothing()
 	{
 		var menu = find("MainMenu");
-		gm.switchState(S.MainMenu);
+		gm.switchState(State.MainMenu);
 		frames(1);
 		Assert.Equal(1, gm.windowManager.count);
 		Assert.Same(menu, find("MainMenu"));

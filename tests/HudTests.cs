@@ -11,7 +11,7 @@ using Xunit;
 using static FlowTests;
 
 /// <summary>
-/// Issue 5: the HUD's buttons in the host's game scene, tapped and dragged through UICamera, on a
+/// The HUD's buttons in the host's game scene, tapped and dragged through UICamera, on a
 /// profile with all five abilities unlocked (and, if asked, another building in slot 3).
 /// </summary>
 [Collection("engine")]
@@ -49,7 +49,7 @@ public class HudTests
 	static void frames(float seconds)
 	{
 		for (int i = 0; i < Math.Round(seconds * 30); i++)
-			Engine.runFrame(1f / 30f);
+			Engine.runFrame(Host.Program.step);
 	}
 
 	static Vector2 pos(string name)

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Issue 4: level 1 played in the host's game scene, started directly (GameWorld's test run).
+/// Level 1 played in the host's game scene, started directly (GameWorld's test run).
 /// </summary>
 [Collection("engine")]
 public class PlayTests
@@ -27,7 +27,7 @@ public class PlayTests
 	static void frames(float seconds)
 	{
 		for (int i = 0; i < Math.Round(seconds * 30); i++)
-			Engine.runFrame(1f / 30f);
+			Engine.runFrame(Host.Program.step);
 	}
 
 	static GameWorld W { get { return GameWorld.S; } }

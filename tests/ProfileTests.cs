@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3's jobs through ProfileManager and Profile, on a fresh data folder each.
+/// Profiles saved, loaded and deleted through ProfileManager and Profile, on a fresh data folder each.
 /// </summary>
 [Collection("engine")]
 public class ProfileTests

@@ -11,7 +11,7 @@ using Xunit;
 using static FlowTests;
 
 /// <summary>
-/// Issue 7's jobs: reminders, achievements, store, cloud saves, ads and analytics, through the boot scene.
+/// Reminders, achievements, store, cloud saves, ads and analytics, through the boot scene.
 /// </summary>
 [Collection("engine")]
 public class ServiceTests
